@@ -1,0 +1,11 @@
+using ZendaRa;
+
+/// <summary>
+/// Context that opens the "FightViewTest" UI type.
+/// </summary>
+public class FightTestContext : BaseContext
+{
+    public FightTestContext() : base(Singleton<UIManager>.Instance.GetUIType("FightViewTest"))
+    {
+    }
+}
