@@ -1,6 +1,9 @@
 // The host's start: the boot scene, the framework's load, then the home scene, as the player's first scene would.
 using System;
+using System.Collections.Generic;
+using System.Text;
 using UnityEngine;
+using UnityEngine.UI;
 using ZendaRa;
 
 namespace Play
@@ -40,6 +43,26 @@ namespace Play
                 case "wait":
                     PlayerLoop.RunSeconds(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                     break;
+                case "show":
+                    Console.Write(Show());
+                    break;
+                case "click":
+                    if (!Click(line.Trim().Substring(5).Trim()))
+                    {
+                        Console.WriteLine("cannot press " + line.Trim().Substring(5).Trim());
+                    }
+                    break;
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    PlayerLoop.RunFrame();
+                    Settle();
+                    break;
+                case "drag":
+                    float[] n = Array.ConvertAll(words, w => w == "drag" ? 0f : float.Parse(w, System.Globalization.CultureInfo.InvariantCulture));
+                    Input.QueueDrag(new Vector2(n[1], n[2]), new Vector2(n[3], n[4]), Application.targetFrameRate / 2);
+                    PlayerLoop.RunUntil(() => Input.PlannedFrames == 0, 5f);
+                    Settle();
+                    break;
                 case "prefs":
                     foreach (var pair in PlayerPrefs.All)
                     {
@@ -53,6 +76,157 @@ namespace Play
                     break;
             }
             return !PlayerLoop.QuitRequested;
+        }
+
+        static Transform UIRoot
+        {
+            get
+            {
+                GameObject root = GameObject.FindWithTag("UIRoot");
+                return root == null ? null : root.transform;
+            }
+        }
+
+        /// <summary>The open views, top last, then the scene's own buttons and texts: each active object's path,
+        /// its text, and whether a button on it can be pressed.</summary>
+        public static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            Transform ui = UIRoot;
+            List<Transform> views = new List<Transform>();
+            if (ui != null)
+            {
+                foreach (Transform view in ui)
+                {
+                    if (view.gameObject.activeSelf)
+                    {
+                        views.Add(view);
+                    }
+                }
+            }
+            for (int i = 0; i < views.Count; i++)
+            {
+                sb.AppendLine("== view " + views[i].name + (i == views.Count - 1 ? " (top)" : ""));
+                Describe(views[i], views[i].name, sb);
+            }
+            foreach (GameObject root in PlayerLoop.Roots)
+            {
+                if (root.activeSelf && (ui == null || root != ui.gameObject))
+                {
+                    StringBuilder scene = new StringBuilder();
+                    Describe(root.transform, root.name, scene);
+                    if (scene.Length > 0)
+                    {
+                        sb.AppendLine("== scene " + root.name);
+                        sb.Append(scene);
+                    }
+                }
+            }
+            return sb.ToString();
+        }
+
+        static void Describe(Transform t, string path, StringBuilder sb)
+        {
+            Text text = t.GetComponent<Text>();
+            Button button = t.GetComponent<Button>();
+            if (text != null || button != null)
+            {
+                string line = path;
+                if (text != null && !string.IsNullOrEmpty(text.text))
+                {
+                    line += "  \"" + text.text.Replace("\n", " ") + "\"";
+                }
+                if (button != null)
+                {
+                    line += CanPress(button) ? "  [button]" : "  [button, cannot press]";
+                }
+                sb.AppendLine(line);
+            }
+            foreach (Transform child in t)
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    Describe(child, path + "/" + child.name, sb);
+                }
+            }
+        }
+
+        /// <summary>A button can be pressed when it is active and interactable, and it is not on a view under the top one.</summary>
+        static bool CanPress(Button button)
+        {
+            if (button == null || !button.gameObject.activeInHierarchy || !button.enabled || !button.IsInteractable())
+            {
+                return false;
+            }
+            Transform ui = UIRoot;
+            if (ui == null || !button.transform.IsChildOf(ui))
+            {
+                return true;
+            }
+            Transform top = null;
+            foreach (Transform view in ui)
+            {
+                if (view.gameObject.activeSelf)
+                {
+                    top = view;
+                }
+            }
+            return top == null || button.transform.IsChildOf(top);
+        }
+
+        static Transform Find(string path)
+        {
+            Transform ui = UIRoot;
+            Transform found = ui == null ? null : ui.Find(path);
+            if (found != null)
+            {
+                return found;
+            }
+            string[] parts = path.Split(new[] { '/' }, 2);
+            foreach (GameObject root in PlayerLoop.Roots)
+            {
+                if (root.name == parts[0])
+                {
+                    return parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Presses the button at the path (as Show prints it), then runs the game until it is idle.</summary>
+        public static bool Click(string path)
+        {
+            Transform t = Find(path);
+            Button button = t == null ? null : t.GetComponent<Button>();
+            if (!CanPress(button))
+            {
+                return false;
+            }
+            button.Press();
+            Settle();
+            return true;
+        }
+
+        /// <summary>Runs frames until the open views have not changed for half a second, at most 5 seconds.</summary>
+        public static void Settle()
+        {
+            string last = null;
+            float stableSince = Time.realtimeSinceStartup;
+            float end = Time.realtimeSinceStartup + 5f;
+            while (Time.realtimeSinceStartup < end && !PlayerLoop.QuitRequested)
+            {
+                PlayerLoop.RunFrame();
+                string now = PlayerLoop.ActiveScene + "|" + Show();
+                if (now != last)
+                {
+                    last = now;
+                    stableSince = Time.realtimeSinceStartup;
+                }
+                else if (Time.realtimeSinceStartup - stableSince >= 0.5f)
+                {
+                    break;
+                }
+            }
         }
     }
 }

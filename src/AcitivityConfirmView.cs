@@ -163,7 +163,7 @@ public class AcitivityConfirmView : BaseView
         }
         else
         {
-            Singleton<ContextManager>.Instance.Push(new NoDiamondTipContext());
+            Singleton<ContextManager>.Instance.Push(new CommonTipContext("13",false,false,true));
         }
 
     }

@@ -99,7 +99,7 @@ public class BlastUpMovement_Common : BlastUpMovement
                 // the vertical speed drops by about 0.0196 each frame.
                 BlastVelocityRemain += Physics2D.gravity.y * Time.deltaTime * GravityScale * Time.timeScale;
 
-                character.Translate(character.CurrentVelocity.x, BlastVelocityRemain);
+                character.Translate(character.CurrentVelocity.x, BlastVelocityRemain, false);
             }
         }
 

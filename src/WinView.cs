@@ -99,7 +99,7 @@ public class WinView : BaseView
 
         AudioManager.Instance.PlayTone("shengli");
 
-        SystemLanguage language = LTLocalization.LanguageType;
+        LanguageType language = LTLocalization.LanguageType;
 
         describeText.text = LTLocalization.GetText("1026");
         confirmText.text = LTLocalization.GetText("1018");

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace ZendaRa
 {
     /// <summary>
-    /// 广告管理
+    /// 广告管理：插屏广告交给手机端的广告SDK
     /// </summary>
     public class AdsManager : MonoBehaviour
     {
@@ -12,6 +12,19 @@ namespace ZendaRa
         private void Awake()
         {
             Instance = this;
+        }
+
+        public void ShowInterstitialAds()
+        {
+            try
+            {
+                AndroidJavaClass ka = new AndroidJavaClass("edu.Ka");
+                ka.CallStatic("showKds", "interstitial", 1);
+            }
+            catch
+            {
+                Debug.Log("====> AdsManager.ShowInterstitialAds==catch");
+            }
         }
     }
 }

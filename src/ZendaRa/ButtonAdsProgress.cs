@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ZendaRa;
+using ZendaRa.StrategyGameKit;
 
 namespace ZendaRa {
 		//广告进度条按钮

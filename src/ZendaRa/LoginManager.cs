@@ -3,7 +3,7 @@ using UnityEngine;
 namespace ZendaRa
 {
     /// <summary>
-    /// 登录与排行榜
+    /// 登录与排行榜；排行榜服务不在本机，只记下提交的分数
     /// </summary>
     public class LoginManager : MonoBehaviour
     {
@@ -12,6 +12,11 @@ namespace ZendaRa
         private void Awake()
         {
             Instance = this;
+        }
+
+        public void SubmitScore(int score)
+        {
+            Debug.Log("====> LoginManager.SubmitScore " + score);
         }
     }
 }

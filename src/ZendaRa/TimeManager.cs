@@ -15,6 +15,12 @@ namespace ZendaRa
         private float stampSetAt;
         private float timeScaleBeforePause = 1f;
 
+        //一帧的游戏时间
+        public static float FrameTime
+        {
+            get { return Time.deltaTime; }
+        }
+
         private void Awake()
         {
             Instance = this;

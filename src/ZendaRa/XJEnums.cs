@@ -82,3 +82,56 @@ namespace ZendaRa
         COMBATMAGICSLOT
     }
 }
+
+namespace ZendaRa
+{
+    /// <summary>
+    /// 通用对话框的布局
+    /// </summary>
+    public enum UiLayoutType
+    {
+        normal_oneBtn,
+        normal_twoBtn,
+        special_oneBtn,
+        special_twoBtn
+    }
+
+    /// <summary>
+    /// 章节宝箱：预览、可领取、已领取
+    /// </summary>
+    public enum ChestState
+    {
+        Preview,
+        Unreceived,
+        Received
+    }
+
+    /// <summary>
+    /// 活动界面的返回方式
+    /// </summary>
+    public enum ReturnType
+    {
+        NormalBuy
+    }
+
+    /// <summary>
+    /// 布阵格子的类型：兵种格、魔法格
+    /// </summary>
+    public enum FightCombatSlotType
+    {
+        Character,
+        Magic
+    }
+
+    public enum CutPageType
+    {
+        Weapon,
+        Equip
+    }
+
+    public enum CurrentInterface
+    {
+        Defense,
+        Skill
+    }
+}

@@ -8,6 +8,7 @@ namespace ZendaRa
     public class XJEventManager
     {
         private Dictionary<XJEventType, EventHandler> xjEventDictionary;
+        public static XJEventManager Instance { get { return Singleton<XJEventManager>.Instance; } }
         public XJEventManager()
         {
             xjEventDictionary = new Dictionary<XJEventType, EventHandler>();

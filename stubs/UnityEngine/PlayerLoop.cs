@@ -21,6 +21,9 @@ namespace UnityEngine
         /// <summary>Called once a frame after the scripts' Update and the coroutines (tweens, skeletons).</summary>
         public static event Action OnUpdate;
 
+        /// <summary>Called by Reset, so that other stand-ins drop their own state with the engine's.</summary>
+        public static event Action OnReset;
+
         /// <summary>Set by Application.Quit: the host saves and ends.</summary>
         public static bool QuitRequested { get; internal set; }
 
@@ -53,12 +56,13 @@ namespace UnityEngine
             pendingScene = null;
             ActiveScene = "";
             QuitRequested = false;
-            OnUpdate = null;
             Time.Reset();
             Application.targetFrameRate = 30;
             Resources.Reset();
             PlayerPrefs.Reset();
             Input.Reset();
+            Physics2D.Reset();
+            OnReset?.Invoke();
         }
 
         public static void RegisterScene(string sceneName, Action builder)
@@ -117,6 +121,7 @@ namespace UnityEngine
                     }
                 }
             }
+            RunPhysics();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.live && mb.started && !mb.destroyed)
@@ -142,7 +147,32 @@ namespace UnityEngine
                 }
             }
             RunDestroys();
+            // The immediate-mode GUI, once a frame after the frame is drawn, before the end-of-frame coroutines.
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (mb.live && mb.started && !mb.destroyed)
+                {
+                    Invoke(mb, "OnGUI", null, out _);
+                }
+            }
             RunCoroutines(true);
+        }
+
+        /// <summary>One fixed step a frame, as long as the frame's scaled time: FixedUpdate, then the 2D physics.</summary>
+        private static void RunPhysics()
+        {
+            if (Time.deltaTime <= 0f)
+            {
+                return;
+            }
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (mb.live && mb.started && !mb.destroyed)
+                {
+                    Invoke(mb, "FixedUpdate", null, out _);
+                }
+            }
+            Physics2D.Step(Time.deltaTime);
         }
 
         public static void RunSeconds(float seconds)

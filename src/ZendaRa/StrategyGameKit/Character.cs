@@ -778,7 +778,7 @@ namespace ZendaRa.StrategyGameKit
             {
                 footCollider = new NoAllocationSmartcast();
                 footCollider.Mob = this;
-                footCollider.RaycastType = MyRaycastType.FOOT;
+                footCollider.RaycastType = MyRaycastType.Bottom;
                 footCollider.Extent = new Vector3(feetWidth, feetHeight);
                 footCollider.Transform = this.transform;
                 footCollider.LayerMask = geometryLayerMask;
@@ -789,7 +789,7 @@ namespace ZendaRa.StrategyGameKit
             {
                 rightSideCollider = new NoAllocationSmartcast();
                 rightSideCollider.Mob = this;
-                rightSideCollider.RaycastType = MyRaycastType.SIDE_RIGHT;
+                rightSideCollider.RaycastType = MyRaycastType.Right;
                 rightSideCollider.Extent = new Vector3(sideWidth, sideHeight);
                 rightSideCollider.Transform = this.transform;
                 rightSideCollider.LayerMask = sideLayerMask;
@@ -797,7 +797,7 @@ namespace ZendaRa.StrategyGameKit
 
                 leftSideCollider = new NoAllocationSmartcast();
                 leftSideCollider.Mob = this;
-                leftSideCollider.RaycastType = MyRaycastType.SIDE_LEFT;
+                leftSideCollider.RaycastType = MyRaycastType.Left;
                 // The negative width mirrors the right-side probe to the left.
                 leftSideCollider.Extent = new Vector3(-sideWidth, sideHeight);
                 leftSideCollider.Transform = this.transform;

@@ -48,7 +48,7 @@ namespace ZendaRa.StrategyGameKit
 			// Knockback needs a positive shift and no super armor; an effect path of "-1" plays no
 			// effect.
 			if (damageBoxData.targetShift > 0 && !character.ContainsBuff (BuffType.Buff_SuperArmor)) {
-				character.PushCharacter (damageBoxData.targetShift, damageBoxData.targetShiftTime);
+				character.PushCharacter (damageBoxData.targetShift, damageBoxData.targetShiftTime, -1);
 				if (!damageBoxData.targetEffectResourcePath.Equals ("-1")) {
 					ParticleManager.Instance.PlayEffect (ParticleManager.RootPath + damageBoxData.targetEffectResourcePath, Quaternion.identity, effectPlayPosition, character.transform, character.FacingDirection); 
 				}

@@ -1,0 +1,8 @@
+using ZendaRa.StrategyGameKit;
+
+/// <summary>
+/// Mx111系列单位的AI，行为与AI_Mx100相同
+/// </summary>
+public class AI_Mx111 : AI_Mx100
+{
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+
+namespace ZendaRa
+{
+    /// <summary>
+    /// 用PlayerPrefs存数组：元素用'|'连接成一个字符串
+    /// </summary>
+    public static class PlayerPrefsX
+    {
+        public static bool SetIntArray(string key, int[] intArray)
+        {
+            PlayerPrefs.SetString(key, string.Join("|", intArray));
+            PlayerPrefs.Save();
+            return true;
+        }
+
+        public static int[] GetIntArray(string key, int defaultValue, int defaultSize)
+        {
+            if (!PlayerPrefs.HasKey(key))
+            {
+                int[] array = new int[defaultSize];
+                for (int i = 0; i < defaultSize; i++)
+                {
+                    array[i] = defaultValue;
+                }
+                return array;
+            }
+            string value = PlayerPrefs.GetString(key, "");
+            return value.Length == 0 ? new int[0] : System.Array.ConvertAll(value.Split('|'), int.Parse);
+        }
+
+        public static bool SetStringArray(string key, string[] stringArray)
+        {
+            PlayerPrefs.SetString(key, string.Join("|", stringArray));
+            PlayerPrefs.Save();
+            return true;
+        }
+
+        public static string[] GetStringArray(string key)
+        {
+            string value = PlayerPrefs.GetString(key, "");
+            return value.Length == 0 ? new string[0] : value.Split('|');
+        }
+    }
+}

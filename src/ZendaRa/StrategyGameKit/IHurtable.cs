@@ -1,0 +1,10 @@
+namespace ZendaRa.StrategyGameKit
+{
+    /// <summary>
+    /// 可以受伤的物体
+    /// </summary>
+    public interface IHurtable
+    {
+        void Damage(DamageInfo info);
+    }
+}

@@ -1,0 +1,78 @@
+// Stand-in of UnityEngine.EventSystems: the UI base behaviour, the event system that holds the current selection,
+// and the pointer-down event the game handles. The host's tap selects the pressed object (see Selectable.OnPointerDown).
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        /// <summary>Active in the hierarchy and enabled, as in Unity.</summary>
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        // Every enabled event system, the current one first (Unity keeps the same list).
+        private static readonly List<EventSystem> systems = new List<EventSystem>();
+
+        private GameObject selected;
+
+        static EventSystem()
+        {
+            PlayerLoop.OnReset += systems.Clear;
+        }
+
+        /// <summary>The first enabled event system in the scene; null when the scene has none.</summary>
+        public static EventSystem current
+        {
+            get { return systems.Count > 0 ? systems[0] : null; }
+            set
+            {
+                int index = systems.IndexOf(value);
+                if (index >= 0)
+                {
+                    systems.RemoveAt(index);
+                    systems.Insert(0, value);
+                }
+            }
+        }
+
+        /// <summary>The object last selected: the button the last tap pressed.</summary>
+        public GameObject currentSelectedGameObject
+        {
+            get { return selected; }
+        }
+
+        /// <summary>Selects an object (a Selectable does this on pointer down).</summary>
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            this.selected = selected;
+        }
+
+        private void OnEnable()
+        {
+            systems.Add(this);
+        }
+
+        private void OnDisable()
+        {
+            systems.Remove(this);
+        }
+    }
+
+    public class PointerEventData
+    {
+        /// <summary>The host: the data of one tap, sent to IPointerDownHandler.OnPointerDown. The game reads none of it.</summary>
+        public PointerEventData(EventSystem eventSystem)
+        {
+        }
+    }
+
+    public interface IPointerDownHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+}
