@@ -151,7 +151,8 @@ namespace Play
             }
         }
 
-        /// <summary>A button can be pressed when it is active and interactable, and it is not on a view under the top one.</summary>
+        /// <summary>A button can be pressed when it is active and interactable, and it is not on a view under the top one
+        /// (unless a canvas of its own draws it above that view).</summary>
         static bool CanPress(Button button)
         {
             if (button == null || !button.gameObject.activeInHierarchy || !button.enabled || !button.IsInteractable())
@@ -171,7 +172,22 @@ namespace Play
                     top = view;
                 }
             }
-            return top == null || button.transform.IsChildOf(top);
+            if (top == null || button.transform.IsChildOf(top))
+            {
+                return true;
+            }
+            // A button lifted above the top view by a canvas of its own (as the guide lifts the one it points at).
+            Canvas topCanvas = top.GetComponent<Canvas>();
+            int topOrder = topCanvas != null && topCanvas.overrideSorting ? topCanvas.sortingOrder : 0;
+            for (Transform t = button.transform; t != null && t != ui; t = t.parent)
+            {
+                Canvas canvas = t.GetComponent<Canvas>();
+                if (canvas != null && canvas.overrideSorting && canvas.sortingOrder > topOrder)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         static Transform Find(string path)

@@ -10,6 +10,7 @@ namespace Play
         {
             PlayerLoop.Reset();
             Host.Start();
+            Host.Settle();
             string line;
             while (!PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null)
             {

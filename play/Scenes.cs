@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ZendaRa;
+using ZendaRa.StrategyGameKit;
 
 namespace Play
 {
@@ -11,11 +12,13 @@ namespace Play
     {
         public const string Boot = "Boot";
         public const string Home = "HomeScene";
+        public const string Fight = "FightScene";
 
         public static void Register()
         {
             PlayerLoop.RegisterScene(Boot, BuildBoot);
             PlayerLoop.RegisterScene(Home, BuildHome);
+            PlayerLoop.RegisterScene(Fight, BuildFight);
         }
 
         static void BuildBoot()
@@ -31,6 +34,59 @@ namespace Play
             MainCamera();
             MakeUIRoot();
             new GameObject("HomeSceneManager").AddComponent<HomeSceneManager>();
+        }
+
+        /// <summary>
+        /// The battlefield: the camera that follows the drag target, the ground with its collider, the lanes
+        /// (entry 0 for the campaign, entry 1 for the other modes) and the managers that start the fight.
+        /// </summary>
+        static void BuildFight()
+        {
+            Camera camera = MainCamera();
+            camera.gameObject.AddComponent<CameraMove>();
+            camera.gameObject.AddComponent<CameraShake>();
+            MakeUIRoot();
+
+            GameObject bg = new GameObject("BGRoot");
+            bg.tag = "BGRoot";
+            GameObject colliders = new GameObject("Collider");
+            colliders.transform.SetParent(bg.transform, false);
+            GameObject ground = new GameObject("Ground");
+            ground.transform.SetParent(colliders.transform, false);
+            // The first layer named gets number 8, the one DamageBox takes for the ground.
+            ground.layer = LayerMask.NameToLayer("Ground");
+            ground.transform.localPosition = new Vector3(0f, -4.5f, 0f);
+            ground.AddComponent<BoxCollider2D>().size = new Vector2(40f, 1f);
+
+            GameObject target = new GameObject("CameraTarget");
+
+            GameObject managers = new GameObject("FightSceneManager");
+            managers.AddComponent<CharacterLoader>();
+            SceneController controller = managers.AddComponent<SceneController>();
+            controller.mainCamera = camera;
+            controller.targetObj = target.transform;
+            controller.worldLeftLimit = -3f;
+            controller.worldRightLimit = 3f;
+            FightSceneManager fight = managers.AddComponent<FightSceneManager>();
+            fight.PointConfig = new[] { Lanes("MainMission"), Lanes("Endless") };
+        }
+
+        /// <summary>The bases at the two ends, each side's spawn column in front of its base, the leader behind its base.</summary>
+        static PointConfig Lanes(string name)
+        {
+            return new PointConfig
+            {
+                ConfigName = name,
+                PlayerBornPointX = -7f,
+                EnemyBornPointX = 7f,
+                PlayerBasePosition = new Vector3(-8.5f, -2.6f, 0f),
+                EnemyBasePosition = new Vector3(8.5f, -2.6f, 0f),
+                MainPlayerPosition = new Vector3(-9.2f, -2.6f, 0f),
+                MoveRange_X_Min = -9f,
+                MoveRange_X_Max = 9f,
+                FlyRange_Y_Max = 4f,
+                CharacterBornOffsetY = -3.5f
+            };
         }
 
         /// <summary>The main camera, orthographic as the game's 2D scenes have it.</summary>

@@ -105,6 +105,8 @@ public class FightSceneManager : MonoBehaviour
 
         // 主角最后生成，MainPlayer就是主角（我方基地的Id也是"Player"）
         MainPlayer = loader.GeneratePlayer(pointConfig.MainPlayerPosition);
+        // 主角（Warrior）不在GenerateOneUnit按兵种摆放的类型里，位置在这里摆
+        MainPlayer.transform.position = pointConfig.MainPlayerPosition;
 
         Singleton<ContextManager>.Instance.Push(new FightViewContext());
 

@@ -112,7 +112,7 @@ public class FirstPurchase : BaseView
     }
 
 
-    void awake()
+    void Awake()
     {
         Instance = this;
     }

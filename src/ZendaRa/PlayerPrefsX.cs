@@ -36,10 +36,12 @@ namespace ZendaRa
             return true;
         }
 
+        /// <summary>
+        /// 没有保存过时返回只有一个空串的数组（调用方以第一个元素为空判断没有内容）
+        /// </summary>
         public static string[] GetStringArray(string key)
         {
-            string value = PlayerPrefs.GetString(key, "");
-            return value.Length == 0 ? new string[0] : value.Split('|');
+            return PlayerPrefs.GetString(key, "").Split('|');
         }
     }
 }

@@ -105,6 +105,8 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Step();
+            // What was destroyed between frames (by the host's own calls) is gone before this frame's scripts run.
+            RunDestroys();
             Input.NextFrame();
             if (pendingScene != null)
             {

@@ -36,7 +36,7 @@ namespace Game.Tests
 
         static Dictionary<FieldInfo, object> initial;
 
-        /// <summary>Every static field of the game back to its value before the first test ran; collections new and empty.</summary>
+        /// <summary>Every static field of the game back to its value before the first test ran; collections as they held then.</summary>
         static void ResetStatics()
         {
             if (initial == null)
@@ -52,7 +52,7 @@ namespace Game.Tests
                     {
                         if (!f.IsLiteral && !f.IsInitOnly)
                         {
-                            initial[f] = f.GetValue(null);
+                            initial[f] = Copy(f.GetValue(null));
                         }
                     }
                     if (!t.IsAbstract && t.IsClass && t.GetConstructor(Type.EmptyTypes) != null)
@@ -63,13 +63,14 @@ namespace Game.Tests
             }
             foreach (KeyValuePair<FieldInfo, object> pair in initial)
             {
-                object value = pair.Value;
-                if (value is ICollection && value.GetType().GetConstructor(Type.EmptyTypes) != null)
-                {
-                    value = Activator.CreateInstance(value.GetType());
-                }
-                pair.Key.SetValue(null, value);
+                pair.Key.SetValue(null, Copy(pair.Value));
             }
+        }
+
+        /// <summary>A collection copied with what it held, so that each test starts from the same contents.</summary>
+        static object Copy(object value)
+        {
+            return value is ICollection && !(value is Array) ? Activator.CreateInstance(value.GetType(), value) : value;
         }
     }
 }
