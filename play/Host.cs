@@ -93,17 +93,7 @@ namespace Play
         {
             StringBuilder sb = new StringBuilder();
             Transform ui = UIRoot;
-            List<Transform> views = new List<Transform>();
-            if (ui != null)
-            {
-                foreach (Transform view in ui)
-                {
-                    if (view.gameObject.activeSelf)
-                    {
-                        views.Add(view);
-                    }
-                }
-            }
+            List<Transform> views = OpenViews();
             for (int i = 0; i < views.Count; i++)
             {
                 sb.AppendLine("== view " + views[i].name + (i == views.Count - 1 ? " (top)" : ""));
@@ -164,21 +154,14 @@ namespace Play
             {
                 return true;
             }
-            Transform top = null;
-            foreach (Transform view in ui)
-            {
-                if (view.gameObject.activeSelf)
-                {
-                    top = view;
-                }
-            }
+            List<Transform> views = OpenViews();
+            Transform top = views.Count == 0 ? null : views[views.Count - 1];
             if (top == null || button.transform.IsChildOf(top))
             {
                 return true;
             }
             // A button lifted above the top view by a canvas of its own (as the guide lifts the one it points at).
-            Canvas topCanvas = top.GetComponent<Canvas>();
-            int topOrder = topCanvas != null && topCanvas.overrideSorting ? topCanvas.sortingOrder : 0;
+            int topOrder = DrawOrder(top);
             for (Transform t = button.transform; t != null && t != ui; t = t.parent)
             {
                 Canvas canvas = t.GetComponent<Canvas>();
@@ -188,6 +171,33 @@ namespace Play
                 }
             }
             return false;
+        }
+
+        /// <summary>The active views under the UI root in the order they are drawn: by their own canvas's sorting
+        /// order, then as they stand under the root.</summary>
+        static List<Transform> OpenViews()
+        {
+            List<Transform> views = new List<Transform>();
+            Transform ui = UIRoot;
+            if (ui != null)
+            {
+                foreach (Transform view in ui)
+                {
+                    if (view.gameObject.activeSelf)
+                    {
+                        views.Add(view);
+                    }
+                }
+            }
+            List<Transform> ordered = new List<Transform>(views);
+            ordered.Sort((a, b) => DrawOrder(a) != DrawOrder(b) ? DrawOrder(a).CompareTo(DrawOrder(b)) : views.IndexOf(a).CompareTo(views.IndexOf(b)));
+            return ordered;
+        }
+
+        static int DrawOrder(Transform view)
+        {
+            Canvas canvas = view.GetComponent<Canvas>();
+            return canvas != null && canvas.overrideSorting ? canvas.sortingOrder : 0;
         }
 
         static Transform Find(string path)

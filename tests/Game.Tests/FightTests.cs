@@ -29,7 +29,7 @@ namespace Game.Tests
         }
 
         /// <summary>The stage's fight, entered as the stage info's Start does.</summary>
-        static void StartStage(string stageId)
+        internal static void StartStage(string stageId)
         {
             Data.currentStageId = stageId;
             Data.currentGameMode = GameMode.MainMission;
@@ -41,9 +41,14 @@ namespace Game.Tests
         /// From the home menu into stage 1, with these units and spells deployed as the team screen leaves them
         /// (the units saved for the loader, both lists in the candidate config the battle bar reads).
         /// </summary>
-        static void EnterFight(string[] units = null, string[] spells = null)
+        internal static void EnterFight(string[] units = null, string[] spells = null, bool guidesDone = true)
         {
             EnterHome();
+            // The guide steps a win starts are GuideTests'; here they are done already.
+            foreach (string guide in guidesDone ? new[] { "11006", "14006", "17006", "17001" } : new string[0])
+            {
+                PlayerPrefs.SetInt(guide, 1);
+            }
             units = units ?? new string[0];
             PlayerPrefsX.SetStringArray(KeyCenter.FightCandidateConfigKey, units);
             Data.fightCandidateConfig.FightCandidateList = units.ToList();
@@ -167,7 +172,7 @@ namespace Game.Tests
             Assert.Equal(0, Time.timeScale);
         }
 
-        static void WinStage()
+        internal static void WinStage()
         {
             BreakBase(Fight.EnemyBase, "101", TeamType.Player, 6.5f, "WinView");
         }
