@@ -119,7 +119,7 @@ namespace Play
         {
             Text text = t.GetComponent<Text>();
             Button button = t.GetComponent<Button>();
-            if (text != null || button != null)
+            if (button != null || text != null && !string.IsNullOrEmpty(text.text))
             {
                 string line = path;
                 if (text != null && !string.IsNullOrEmpty(text.text))

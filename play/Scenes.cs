@@ -45,7 +45,11 @@ namespace Play
             Camera camera = MainCamera();
             camera.gameObject.AddComponent<CameraMove>();
             camera.gameObject.AddComponent<CameraShake>();
-            MakeUIRoot();
+            // The battle's views are drawn by the main camera (Screen Space - Camera): the spell cards stand where the
+            // touches that drag them fall.
+            Canvas ui = MakeUIRoot().GetComponent<Canvas>();
+            ui.renderMode = RenderMode.ScreenSpaceCamera;
+            ui.worldCamera = camera;
 
             GameObject bg = new GameObject("BGRoot");
             bg.tag = "BGRoot";
@@ -69,6 +73,9 @@ namespace Play
             controller.worldRightLimit = 3f;
             FightSceneManager fight = managers.AddComponent<FightSceneManager>();
             fight.PointConfig = new[] { Lanes("MainMission"), Lanes("Endless") };
+
+            // The developers' aid: the arrow keys speed the fight up or slow it down.
+            new GameObject("TimeMachine").AddComponent<TimeMachine>();
         }
 
         /// <summary>The bases at the two ends, each side's spawn column in front of its base, the leader behind its base.</summary>

@@ -37,7 +37,7 @@ public class PlayerSkillController : MonoBehaviour
         if (character == null || character.IsDead || fightSceneManager == null || fightSceneManager.GameEnd
             || fightSceneManager.CurrentEnergy < attackData.energyConsume)
         {
-            Singleton<XJEventManager>.Instance.PostNotification(XJEventType.SKILL_RELEASE_END, this, EventArgs.Empty);
+            StartCoroutine(PostReleaseEnd());
             return;
         }
 
@@ -79,6 +79,15 @@ public class PlayerSkillController : MonoBehaviour
                 DamageBox.CreateDamageBox(damageBoxData, position, damageBoxInfo);
             }
         }
+        yield return PostReleaseEnd();
+    }
+
+    /// <summary>
+    /// SceneController发完SKILL_RELEASE才把isSkillRelease置false，所以结束通知到下一帧再发
+    /// </summary>
+    private IEnumerator PostReleaseEnd()
+    {
+        yield return null;
         Singleton<XJEventManager>.Instance.PostNotification(XJEventType.SKILL_RELEASE_END, this, EventArgs.Empty);
     }
 }

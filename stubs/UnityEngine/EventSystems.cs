@@ -1,5 +1,6 @@
 // Stand-in of UnityEngine.EventSystems: the UI base behaviour, the event system that holds the current selection,
-// and the pointer-down event the game handles. The host's tap selects the pressed object (see Selectable.OnPointerDown).
+// and the pointer-down event the game handles. The host's tap selects the pressed object (see Selectable.OnPointerDown);
+// a finger touching down presses the collider under it.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -50,6 +51,37 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject selected)
         {
             this.selected = selected;
+        }
+
+        /// <summary>
+        /// A finger that touches down this frame presses what lies under it: OnPointerDown goes to the handler on the
+        /// first collider under the point that has one (on its object or a parent), as a Physics2DRaycaster on the main
+        /// camera finds it. The host's taps on buttons call Button.Press instead.
+        /// </summary>
+        private void Update()
+        {
+            Camera eye = Camera.main;
+            if (current != this || eye == null)
+            {
+                return;
+            }
+            for (int i = 0; i < Input.touchCount; i++)
+            {
+                Touch touch = Input.GetTouch(i);
+                if (touch.phase != TouchPhase.Began)
+                {
+                    continue;
+                }
+                foreach (Collider2D hit in Physics2D.OverlapPointAll(eye.ScreenToWorldPoint(touch.position)))
+                {
+                    IPointerDownHandler handler = hit.GetComponentInParent<IPointerDownHandler>();
+                    if (handler != null)
+                    {
+                        handler.OnPointerDown(new PointerEventData(this));
+                        break;
+                    }
+                }
+            }
         }
 
         private void OnEnable()

@@ -148,6 +148,7 @@ namespace UnityEngine
                     Invoke(mb, "LateUpdate", null, out _);
                 }
             }
+            Canvas.WillRenderCanvases();
             RunDestroys();
             // The immediate-mode GUI, once a frame after the frame is drawn, before the end-of-frame coroutines.
             foreach (MonoBehaviour mb in behaviours.ToArray())

@@ -59,6 +59,35 @@ namespace UnityEngine
             get { return m_SortingOrder; }
             set { m_SortingOrder = value; }
         }
+
+        /// <summary>
+        /// What Unity does before a frame is drawn: a root canvas that a camera draws (Screen Space - Camera) stands
+        /// in front of that camera, at the plane distance (100) on its axis, one unit a screen point, so that a point
+        /// of the canvas lies under the screen point that shows it; then the layout groups place their children.
+        /// </summary>
+        internal static void WillRenderCanvases()
+        {
+            foreach (GameObject root in PlayerLoop.roots.ToArray())
+            {
+                Canvas canvas = root.activeSelf ? root.GetComponent<Canvas>() : null;
+                if (canvas != null && canvas.enabled && canvas.m_RenderMode == RenderMode.ScreenSpaceCamera && canvas.m_Camera)
+                {
+                    Transform eye = canvas.m_Camera.transform;
+                    float unit = 2f * canvas.m_Camera.orthographicSize / Screen.height;
+                    root.transform.position = eye.position + eye.rotation * new Vector3(0f, 0f, 100f);
+                    root.transform.rotation = eye.rotation;
+                    root.transform.localScale = new Vector3(unit, unit, unit);
+                }
+            }
+            foreach (GameObject go in PlayerLoop.AllSceneObjects())
+            {
+                UI.HorizontalLayoutGroup group = go.activeInHierarchy ? go.GetComponent<UI.HorizontalLayoutGroup>() : null;
+                if (group != null && group.enabled)
+                {
+                    group.Layout();
+                }
+            }
+        }
     }
 }
 
@@ -220,6 +249,23 @@ namespace UnityEngine.UI
         {
             get { return m_Spacing; }
             set { m_Spacing = value; }
+        }
+
+        /// <summary>The active children in a row, from the group's own point to the right: each as wide as its rect, the
+        /// spacing between them, their pivots on the group's line.</summary>
+        internal void Layout()
+        {
+            float x = 0f;
+            foreach (Transform child in transform)
+            {
+                RectTransform rect = child as RectTransform;
+                if (!child.gameObject.activeSelf || rect == null)
+                {
+                    continue;
+                }
+                child.localPosition = new Vector3(x + rect.sizeDeltaField.x * rect.pivotField.x, 0f, 0f);
+                x += rect.sizeDeltaField.x + m_Spacing;
+            }
         }
     }
 

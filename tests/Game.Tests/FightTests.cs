@@ -13,17 +13,17 @@ namespace Game.Tests
     /// <summary>The fight: stage start, units, hits, the battle HUD, win and lose (J26, J27, J30, J31, J33-J35).</summary>
     public class FightTests
     {
-        static StrategyGameData Data
+        internal static StrategyGameData Data
         {
             get { return StrategyGameData.Instance; }
         }
 
-        static FightSceneManager Fight
+        internal static FightSceneManager Fight
         {
             get { return FightSceneManager.Instance; }
         }
 
-        static string Top
+        internal static string Top
         {
             get { return ContextManager.Instance.PeekStackTopView(); }
         }
@@ -57,25 +57,25 @@ namespace Game.Tests
         }
 
         /// <summary>The stage's spawners stopped, so only the units a test places fight.</summary>
-        static void QuietField()
+        internal static void QuietField()
         {
             CharacterLoader.Instance.StopAllCoroutines();
         }
 
         /// <summary>A unit placed by the loader as the game spawns it: a unit id for the player, an NPC id for the opponent.</summary>
-        static Character Spawn(string id, TeamType team, float x, float y = -2.9f)
+        internal static Character Spawn(string id, TeamType team, float x, float y = -2.9f)
         {
             NPCData npc = team == TeamType.Opponent ? Data.npcConfig.npcDataDictionary[id] : null;
             CharacterData data = Data.characterDataConfig.characterDataDictionary[npc != null ? npc.characterId : id];
             return CharacterLoader.Instance.GenerateOneUnit(data, team, new BornConfig(new Vector3(x, y, 0)), npc);
         }
 
-        static void RunUntil(System.Func<bool> done, float seconds)
+        internal static void RunUntil(System.Func<bool> done, float seconds)
         {
             Assert.True(PlayerLoop.RunUntil(done, seconds));
         }
 
-        static void Click(string path)
+        internal static void Click(string path)
         {
             Assert.True(Play.Host.Click(path), "cannot press " + path);
         }

@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using ZendaRa;
+using ZendaRa.StrategyGameKit;
+using static Game.Tests.FightTests;
+
+namespace Game.Tests
+{
+    /// <summary>Spells dragged onto the field and the camera pan, projectiles, buffs (J28, J34, J36).</summary>
+    public class SpellTests
+    {
+        // The spell card stands at screen (100, 50) in the skill bar; screen x 760 is world x 0.98 under a camera at 0.
+        const string CastAtOne = "drag 100 50 760 300";
+
+        [Fact]
+        public void DraggingASpellCardOntoEnemiesSpendsItsEnergyAndHurtsThem()
+        {
+            EnterFight(null, new[] { "10000" });
+            QuietField();
+            Play.Host.Command("drag 900 400 500 400");
+            Assert.Equal(3f, Camera.main.transform.position.x);
+
+            // the fire spell's 3-wide box on the ground row under the finger, 3 units to the right after the pan
+            Character near = Spawn("10101", TeamType.Opponent, 4.3f);
+            Character far = Spawn("10101", TeamType.Opponent, 8f);
+            FightSceneManager.Instance.CurrentEnergy = 50;
+            Play.Host.Command(CastAtOne);
+            // the leader's 30 x (1 - 0.15 / 1.15) x 1.2 (the spell's level 2) = 31.3
+            Assert.Equal(80 - 31, near.Blood);
+            Assert.Equal(80, far.Blood);
+            Assert.InRange(FightSceneManager.Instance.CurrentEnergy, 20, 25);
+            Assert.True(SceneController.Instance.isSkillRelease);
+        }
+
+        [Fact]
+        public void ASpellReleasedOverTheSkillBarOrShortOfEnergyIsNotCast()
+        {
+            EnterFight(null, new[] { "10000" });
+            QuietField();
+            Character enemy = Spawn("10101", TeamType.Opponent, 1.3f);
+            FightSceneManager.Instance.CurrentEnergy = 50;
+            Play.Host.Command("drag 100 50 250 60");
+            Assert.True(FightSceneManager.Instance.CurrentEnergy >= 50);
+
+            FightSceneManager.Instance.CurrentEnergy = 20;
+            Play.Host.Command(CastAtOne);
+            Assert.True(FightSceneManager.Instance.CurrentEnergy >= 20);
+            Assert.Equal(80, enemy.Blood);
+        }
+
+        /// <summary>Two swordsmen standing still at 2 and 4, a player's archer far to their left.</summary>
+        static Character[] StandingPair(out Character archer)
+        {
+            EnterFight();
+            QuietField();
+            CharacterData swordsman = StrategyGameData.Instance.characterDataConfig.characterDataDictionary["101"];
+            swordsman.speed_forward = swordsman.speed_warning = 0;
+            archer = Spawn("102", TeamType.Player, -6f);
+            Character[] pair = { Spawn("10101", TeamType.Opponent, 2f), Spawn("10101", TeamType.Opponent, 4f) };
+            PlayerLoop.RunFrame();
+            return pair;
+        }
+
+        [Fact]
+        public void AnArrowHitsTheFirstEnemyInItsPath()
+        {
+            EnterFight();
+            QuietField();
+            Spawn("102", TeamType.Player, 0f);
+            Character first = Spawn("10101", TeamType.Opponent, 3f);
+            Character second = Spawn("10101", TeamType.Opponent, 3.6f);
+
+            RunUntil(() => first.Blood < first.MaxBlood, 2);
+            PlayerLoop.RunSeconds(0.5f);
+            // the archer's 20 x (1 - 0.15 / 1.15) = 17.4
+            Assert.Equal(80 - 17, first.Blood);
+            Assert.Equal(80, second.Blood);
+        }
+
+        /// <summary>The archer's arrow made the given kind, reaching 12, shot at the far swordsman of the pair.</summary>
+        static Character[] Shoot(PassThroughType kind, PathType path)
+        {
+            Character[] pair = StandingPair(out Character archer);
+            ProjectileData arrow = StrategyGameData.Instance.attackDataConfig.projectileDataDictionary["1002"];
+            arrow.passThroughType = kind;
+            arrow.pathType = path;
+            arrow.distance = 12;
+            Projectile_Wiard.CreateProjectile(arrow, archer, archer.AttackBasePoint, Vector2.zero, pair[1], pair[1].AimPoint, "1002");
+            PlayerLoop.RunSeconds(1.5f);
+            return pair;
+        }
+
+        [Fact]
+        public void ADamagePassShotHurtsAllOnItsWayAndANoDamagePassOneOnlyWhereItComesDown()
+        {
+            Character[] pair = Shoot(PassThroughType.DamagePass, PathType.StraightLine_NoTarget);
+            Assert.Equal(63, pair[0].Blood);
+            Assert.Equal(63, pair[1].Blood);
+
+            // aimed at the far one's feet, it flies through the near one
+            pair = Shoot(PassThroughType.NoDamagePass, PathType.StraightLine_AimTarget);
+            Assert.Equal(80, pair[0].Blood);
+            Assert.Equal(63, pair[1].Blood);
+        }
+
+        static void CastFreeze(Character target)
+        {
+            FightSceneManager.Instance.CurrentEnergy = 100;
+            Singleton<XJEventManager>.Instance.PostNotification(XJEventType.SKILL_RELEASE, null, new MagicSkillEventArgs("10002", target.transform.position));
+            PlayerLoop.RunFrame();
+        }
+
+        [Fact]
+        public void AFreezeStopsItsTargetForItsDurationThenItWalksOn()
+        {
+            EnterFight(null, new[] { "10002" });
+            QuietField();
+            Character enemy = Spawn("10101", TeamType.Opponent, 1f);
+            PlayerLoop.RunSeconds(1);
+            CastFreeze(enemy);
+            Assert.Equal(CharacterState.BUFF_FROZEN, enemy.State);
+            Assert.True(enemy.FrezzeSprite.gameObject.activeSelf);
+            float x = enemy.transform.position.x;
+
+            PlayerLoop.RunSeconds(1.9f);
+            Assert.Equal(x, enemy.transform.position.x);
+            Assert.True(enemy.ContainsBuff(BuffType.Buff_Freeze));
+
+            PlayerLoop.RunSeconds(0.5f);
+            Assert.False(enemy.ContainsBuff(BuffType.Buff_Freeze));
+            Assert.False(enemy.FrezzeSprite.gameObject.activeSelf);
+            PlayerLoop.RunSeconds(0.5f);
+            Assert.True(enemy.transform.position.x < x);
+        }
+
+        [Fact]
+        public void AFreezeDoesNotStackHoldsOffDeathUntilItEndsAndSparesTheImmune()
+        {
+            EnterFight(null, new[] { "10002" });
+            QuietField();
+            Character enemy = Spawn("10101", TeamType.Opponent, 1f);
+            Character immune = Spawn("10101", TeamType.Opponent, 5f);
+            immune.gameObject.AddComponent<BuffTrigger>().BuffList = new List<BuffConfig> { new BuffConfig { BuffType = BuffType.Buff_AntiFreeze } };
+            PlayerLoop.RunSeconds(0.5f);
+
+            CastFreeze(enemy);
+            PlayerLoop.RunSeconds(1);
+            enemy.Blood = 1;
+            CastFreeze(enemy);
+            Assert.Single(enemy.GetComponents<Buff_Freeze>());
+            Assert.Equal(0, enemy.Blood);
+            Assert.False(enemy.IsDead);
+            // the first freeze's 2 seconds, not the second's
+            PlayerLoop.RunSeconds(1.1f);
+            Assert.True(enemy.IsDead);
+
+            CastFreeze(immune);
+            Assert.True(immune.Blood < immune.MaxBlood);
+            Assert.False(immune.ContainsBuff(BuffType.Buff_Freeze));
+            Assert.NotEqual(CharacterState.BUFF_FROZEN, immune.State);
+        }
+    }
+}
