@@ -73,7 +73,7 @@ public class LevelInfoView : BaseView
 
 	void GetElements()
 	{
-		txt_title = transform.Find("bg/txt_title").GetComponent<Text>();
+		txt_title = transform.Find("bg/txt_title/").GetComponent<Text>();
 		txt_reward = transform.Find("bg/txt_coin").GetComponent<Text>();
 		txt_coinNum = transform.Find("bg/txt_coin/txt_coin").GetComponent<Text>();
 		txt_challenge = transform.Find("bg/Button/Text").GetComponent<Text>();

@@ -27,7 +27,6 @@ namespace Phone
         }
 
         private static readonly List<string> calls = new List<string>();
-        private static readonly List<string> answers = new List<string>();
         private static readonly List<PendingAnswer> pending = new List<PendingAnswer>();
 
         static Device()
@@ -40,18 +39,6 @@ namespace Phone
         public static IReadOnlyList<string> Calls
         {
             get { return calls; }
-        }
-
-        /// <summary>Every answer sent back to the game, e.g. "BuyCoinView(Clone).Success(payfail)".</summary>
-        public static IReadOnlyList<string> Answers
-        {
-            get { return answers; }
-        }
-
-        /// <summary>The answers not sent yet (they go at the next frame).</summary>
-        public static int PendingAnswers
-        {
-            get { return pending.Count; }
         }
 
         /// <summary>A call of a Java method: recorded and logged, one line.</summary>
@@ -119,7 +106,6 @@ namespace Phone
                 }
                 pending.Remove(a);
                 string line = a.objectName + "." + a.method + "(" + a.answer + ")";
-                answers.Add(line);
                 GameObject target = GameObject.Find(a.objectName);
                 if (target == null)
                 {
@@ -134,7 +120,6 @@ namespace Phone
         private static void Clear()
         {
             calls.Clear();
-            answers.Clear();
             pending.Clear();
         }
     }

@@ -8,8 +8,7 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
 
-        /// <summary>The last clip played once, for a look from the host or a test.</summary>
-        public AudioClip lastOneShot { get; private set; }
+        internal AudioClip lastOneShot;
 
         public void Play()
         {

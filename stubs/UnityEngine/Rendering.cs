@@ -98,8 +98,7 @@ namespace UnityEngine
             set { runtimeAnimatorControllerField = value; }
         }
 
-        /// <summary>The state last asked for by Play, for a look from the host or a test.</summary>
-        public string stateName { get; private set; }
+        internal string stateName;
 
         public void Play(string stateName)
         {
@@ -109,11 +108,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return bools.TryGetValue(name, out bool value) && value;
         }
     }
 

@@ -196,7 +196,7 @@ namespace UnityEngine
         public Transform Find(string n)
         {
             Transform t = this;
-            foreach (string part in n.Split('/'))
+            foreach (string part in n.Split(new[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries))
             {
                 Transform next = null;
                 foreach (Transform child in t.children)
