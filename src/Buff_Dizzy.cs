@@ -4,17 +4,18 @@ using ZendaRa.StrategyGameKit;
 /// <summary>
 /// 眩晕：目标进入BUFF_DIZZY由DizzyMovement接管，头顶显示眩晕特效；到时后恢复。
 /// </summary>
-public class Buff_Dizzy : Buff
+public class Buff_Dizzy : StateBuff
 {
-	private bool released;
-
-	public override void Init(BuffInfo buffInfo, Character character_causer, Character character_goal)
+	protected override CharacterState HeldState
 	{
-		base.Init(buffInfo, character_causer, character_goal);
-		character_goal.State = CharacterState.BUFF_DIZZY;
+		get { return CharacterState.BUFF_DIZZY; }
+	}
+
+	protected override void ShowEffect(bool show)
+	{
 		if (character_goal.DizzyParticle != null)
 		{
-			character_goal.DizzyParticle.gameObject.SetActive(true);
+			character_goal.DizzyParticle.gameObject.SetActive(show);
 		}
 	}
 
@@ -31,33 +32,6 @@ public class Buff_Dizzy : Buff
 		if (state != CharacterState.DEAD && state != CharacterState.BEAT_UP && state != CharacterState.BUFF_FROZEN && state != CharacterState.BUFF_DIZZY)
 		{
 			character_goal.State = CharacterState.BUFF_DIZZY;
-		}
-	}
-
-	protected override void OnRemove()
-	{
-		Release();
-	}
-
-	void OnDestroy()
-	{
-		Release();
-	}
-
-	private void Release()
-	{
-		if (released || character_goal == null)
-		{
-			return;
-		}
-		released = true;
-		if (character_goal.DizzyParticle != null)
-		{
-			character_goal.DizzyParticle.gameObject.SetActive(false);
-		}
-		if (character_goal.State == CharacterState.BUFF_DIZZY)
-		{
-			character_goal.State = character_goal.Blood <= 0 ? CharacterState.DEAD : CharacterState.IDLE_FIGHT;
 		}
 	}
 }
