@@ -57,6 +57,7 @@ namespace UnityEngine
             ActiveScene = "";
             QuitRequested = false;
             Time.Reset();
+            Random.InitState(1);
             Application.targetFrameRate = 30;
             Resources.Reset();
             PlayerPrefs.Reset();
