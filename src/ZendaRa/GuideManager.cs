@@ -13,7 +13,8 @@ namespace ZendaRa
     }
 
     /// <summary>
-    /// 新手引导：收到GUIDE_EVENT_START显示那一步的引导界面；一步结束后记在PlayerPrefs（键为引导ID，不再显示），再显示下一步
+    /// 新手引导：收到GUIDE_EVENT_START显示那一步的引导界面；一步结束后记在PlayerPrefs（键为引导ID，不再显示），再显示下一步。
+    /// 一步要指的物体还不在（比如在别的界面、别的场景），就等它出现再显示
     /// </summary>
     public class GuideManager : MonoBehaviour
     {
@@ -21,6 +22,8 @@ namespace ZendaRa
         private const string GUIDE_VIEW_PATH = "Prefab/Guide/GuideView";
 
         private Dictionary<string, GuideData> guideDataDictionary = new Dictionary<string, GuideData>();
+        //等待显示的引导
+        private GuideData pendingGuide;
 
         private void Awake()
         {
@@ -70,8 +73,27 @@ namespace ZendaRa
                 Debug.LogWarning("没有引导 " + guideId);
                 return;
             }
+            pendingGuide = guideDataDictionary[guideId];
+            ShowPendingGuide();
+        }
+
+        private void Update()
+        {
+            if (pendingGuide != null)
+            {
+                ShowPendingGuide();
+            }
+        }
+
+        private void ShowPendingGuide()
+        {
+            if (GameObject.Find(pendingGuide.buttonPath) == null)
+            {
+                return;
+            }
             GameObject go = Instantiate(Resources.Load<GameObject>(GUIDE_VIEW_PATH));
-            go.GetComponent<GuideView_>().guideData = guideDataDictionary[guideId];
+            go.GetComponent<GuideView_>().guideData = pendingGuide;
+            pendingGuide = null;
         }
     }
 }

@@ -52,5 +52,22 @@ namespace Game.Tests
             FightTests.StartStage("1001");
             Assert.True(HomeTests.View("FightView/Button_stop").gameObject.activeSelf);
         }
+
+        [Fact]
+        public void AStepWaitsForItsScreenAndATapOnTheTowerOpensTheDefenceTab()
+        {
+            HomeTests.EnterHome();
+            Singleton<XJEventManager>.Instance.PostNotification(XJEventType.GUIDE_EVENT_START, this, new GuideEvent("20002"));
+            Play.Host.Settle();
+            Assert.Null(Guide);
+
+            ContextManager.Instance.Push(new TheBasicInformationContext());
+            Play.Host.Settle();
+            Assert.Equal("20002", GuideView_.Instance.guideData.ID);
+            Assert.True(Play.Host.Click("GuideView(Clone)/TransparentButton(Clone)"));
+            Assert.Null(Guide);
+            Assert.Equal(1, PlayerPrefs.GetInt("firstGuide"));
+            Assert.Equal(1, PlayerPrefs.GetInt("20002"));
+        }
     }
 }
