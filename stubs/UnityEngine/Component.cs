@@ -41,11 +41,6 @@ namespace UnityEngine
             set { gameObjectField.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return gameObjectField.tag == tag;
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectField.GetComponent<T>();

@@ -98,11 +98,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         internal void Attach(Component c)
         {
             c.gameObjectField = this;
@@ -146,18 +141,6 @@ namespace UnityEngine
             foreach (Component c in components)
             {
                 if (type.IsInstanceOfType(c) && !c.destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (c.GetType().Name == type && !c.destroyed)
                 {
                     return c;
                 }
@@ -309,19 +292,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in PlayerLoop.AllSceneObjects())
-            {
-                if (go.tag == tag && go.activeInHierarchy)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
         }
     }
 }

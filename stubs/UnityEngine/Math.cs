@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-        public static Vector2 down { get { return new Vector2(0f, -1f); } }
         public static Vector2 left { get { return new Vector2(-1f, 0f); } }
         public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
@@ -32,11 +30,6 @@ namespace UnityEngine
                 float m = magnitude;
                 return m > 1E-05f ? new Vector2(x / m, y / m) : zero;
             }
-        }
-
-        public static float Distance(Vector2 a, Vector2 b)
-        {
-            return (a - b).magnitude;
         }
 
         public static Vector2 Scale(Vector2 a, Vector2 b)
@@ -80,12 +73,9 @@ namespace UnityEngine
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
-        public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
         public float magnitude
         {
@@ -105,11 +95,6 @@ namespace UnityEngine
         {
             t = Mathf.Clamp01(t);
             return a + (b - a) * t;
-        }
-
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            return (a - b).magnitude;
         }
 
         public static float Dot(Vector3 a, Vector3 b)
@@ -302,7 +287,6 @@ namespace UnityEngine
         public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
         public static float Clamp(float value, float min, float max)
@@ -329,11 +313,6 @@ namespace UnityEngine
         public static void InitState(int seed)
         {
             random = new System.Random(seed);
-        }
-
-        public static float value
-        {
-            get { return (float)random.NextDouble(); }
         }
 
         public static float Range(float minInclusive, float maxInclusive)

@@ -506,14 +506,13 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -523,7 +522,6 @@ namespace UnityEngine
             unscaledDeltaTime = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
             deltaTime = unscaledDeltaTime * timeScale;
             time += deltaTime;
-            unscaledTime += unscaledDeltaTime;
             realtimeSinceStartup += unscaledDeltaTime;
             frameCount++;
         }
@@ -545,11 +543,6 @@ namespace UnityEngine
         public static string identifier
         {
             get { return "com.example.strategygame"; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
         }
 
         public static event Action<string, string, LogType> logMessageReceived;

@@ -33,8 +33,7 @@ namespace UnityEngine
                             foreach (JsonProperty p in doc.RootElement.EnumerateObject())
                             {
                                 JsonElement v = p.Value;
-                                values[p.Name] = v.ValueKind == JsonValueKind.String ? v.GetString()
-                                    : v.TryGetInt32(out int i) && !v.GetRawText().Contains(".") ? (object)i : v.GetSingle();
+                                values[p.Name] = v.ValueKind == JsonValueKind.String ? (object)v.GetString() : v.GetInt32();
                             }
                         }
                     }
@@ -50,7 +49,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value; }
 
         public static int GetInt(string key)
@@ -61,16 +59,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue)
         {
             return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         }
 
         public static string GetString(string key)
@@ -88,21 +76,10 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-        }
-
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            // A float is written with a decimal point so that it reads back as a float.
-            Dictionary<string, object> written = new Dictionary<string, object>();
-            foreach (KeyValuePair<string, object> pair in Values)
-            {
-                written[pair.Key] = pair.Value is float f ? (object)(decimal)f : pair.Value;
-            }
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(written, new JsonSerializerOptions { WriteIndented = true }));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
         }
     }
 }

@@ -36,12 +36,6 @@ namespace UnityEngine
             set { localScaleField = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationField.eulerAngles; }
-            set { localRotationField = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return parentField == null ? localPositionField : parentField.TransformPoint(localPositionField); }
@@ -68,11 +62,6 @@ namespace UnityEngine
         public Vector3 right
         {
             get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
         }
 
         public Vector3 forward
@@ -216,11 +205,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentField == null ? PlayerLoop.roots.IndexOf(gameObject) : parentField.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentField == null)
@@ -229,11 +213,6 @@ namespace UnityEngine
             }
             parentField.children.Remove(this);
             parentField.children.Insert(Mathf.Clamp(index, 0, parentField.children.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public void SetAsLastSibling()
