@@ -21,18 +21,9 @@ namespace ZendaRa
             public List<GameObject> freeObjects = new List<GameObject>();
         }
 
-        private static ResourceManager instance;
-
         public static ResourceManager Instance
         {
-            get
-            {
-                if (instance == null)
-                {
-                    instance = new ResourceManager();
-                }
-                return instance;
-            }
+            get { return Singleton<ResourceManager>.Instance; }
         }
 
         private Dictionary<string, Pool> pools = new Dictionary<string, Pool>();

@@ -17,41 +17,29 @@ namespace DG.Tweening
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            float start = 0f;
-            return TweenManager.Play(new ActionTweener(target, duration,
-                () => start = target.position.x,
-                t =>
-                {
-                    Vector3 p = target.position;
-                    p.x = Snap(Mathf.Lerp(start, endValue, t), snapping);
-                    target.position = p;
-                }));
+            return MoveAxis(target, endValue, duration, snapping, () => target.position.x,
+                x => target.position = new Vector3(x, target.position.y, target.position.z));
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            float start = 0f;
-            return TweenManager.Play(new ActionTweener(target, duration,
-                () => start = target.position.y,
-                t =>
-                {
-                    Vector3 p = target.position;
-                    p.y = Snap(Mathf.Lerp(start, endValue, t), snapping);
-                    target.position = p;
-                }));
+            return MoveAxis(target, endValue, duration, snapping, () => target.position.y,
+                y => target.position = new Vector3(target.position.x, y, target.position.z));
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
+            return MoveAxis(target, endValue, duration, snapping, () => target.localPosition.y,
+                y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z));
+        }
+
+        /// <summary>One coordinate moved from where it is at the tween's start to endValue.</summary>
+        private static Tweener MoveAxis(Transform target, float endValue, float duration, bool snapping, System.Func<float> read, System.Action<float> write)
+        {
             float start = 0f;
             return TweenManager.Play(new ActionTweener(target, duration,
-                () => start = target.localPosition.y,
-                t =>
-                {
-                    Vector3 p = target.localPosition;
-                    p.y = Snap(Mathf.Lerp(start, endValue, t), snapping);
-                    target.localPosition = p;
-                }));
+                () => start = read(),
+                t => write(Snap(Mathf.Lerp(start, endValue, t), snapping))));
         }
 
         /// <summary>Moves the world position to endValue in a straight line, hopping numJumps times jumpPower high on the way.</summary>

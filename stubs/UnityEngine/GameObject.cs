@@ -200,11 +200,8 @@ namespace UnityEngine
         static void Collect<T>(Transform t, bool includeInactive, List<T> list)
         {
             GameObject go = t.gameObject;
-            if (!includeInactive && !go.activeInHierarchy && !go.isAsset)
-            {
-                return;
-            }
-            if (!includeInactive && go.isAsset && !go.activeSelfField)
+            // A prefab asset is never in the hierarchy: its own flag is what counts.
+            if (!includeInactive && !(go.isAsset ? go.activeSelfField : go.activeInHierarchy))
             {
                 return;
             }
