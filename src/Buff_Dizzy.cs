@@ -20,7 +20,7 @@ public class Buff_Dizzy : StateBuff
 	}
 
 	/// <summary>
-	/// 眩晕期间每帧保持状态；死亡、击飞和冰冻优先
+	/// 眩晕期间每帧保持状态；死亡、击飞（直到落地）和冰冻优先
 	/// </summary>
 	protected override void DoUpdate()
 	{
@@ -29,7 +29,7 @@ public class Buff_Dizzy : StateBuff
 			return;
 		}
 		CharacterState state = character_goal.State;
-		if (state != CharacterState.DEAD && state != CharacterState.BEAT_UP && state != CharacterState.BUFF_FROZEN && state != CharacterState.BUFF_DIZZY)
+		if (state != CharacterState.DEAD && state != CharacterState.BEAT_UP && state != CharacterState.BUFF_FROZEN && state != CharacterState.BUFF_DIZZY && character_goal.CurrentMovement != character_goal.BlastUpMovement)
 		{
 			character_goal.State = CharacterState.BUFF_DIZZY;
 		}

@@ -20,7 +20,11 @@ public abstract class StateBuff : Buff
 	public override void Init(BuffInfo buffInfo, Character character_causer, Character character_goal)
 	{
 		base.Init(buffInfo, character_causer, character_goal);
-		character_goal.State = HeldState;
+		//同一击击飞的目标先飞起，之后由DoUpdate进入该状态
+		if (character_goal.State != CharacterState.BEAT_UP)
+		{
+			character_goal.State = HeldState;
+		}
 		ShowEffect(true);
 	}
 

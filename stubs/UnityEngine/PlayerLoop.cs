@@ -508,7 +508,20 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
+        static float scale = 1f;
+
+        /// <summary>A value below zero is ignored and the old one kept, as in Unity.</summary>
+        public static float timeScale
+        {
+            get { return scale; }
+            set
+            {
+                if (value >= 0f)
+                {
+                    scale = value;
+                }
+            }
+        }
 
         internal static void Reset()
         {

@@ -134,6 +134,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheEndlessEnemyBaseStandsUnderHits()
+        {
+            EnterEndless();
+            Character enemyBase = Fight.EnemyBase;
+            Assert.Equal(float.MaxValue, enemyBase.MaxBlood);
+            Character swordsman = Spawn("101", TeamType.Player, 6.5f);
+            PlayerLoop.RunSeconds(5);
+            Assert.Equal(AnimationState.ATTACK0, swordsman.AnimationState);
+            Assert.False(enemyBase.IsDead);
+            Assert.Equal(1, enemyBase.transform.Find("Canvas/blooddown/bloodup").GetComponent<Image>().fillAmount);
+        }
+
+        [Fact]
         public void ADropIsRolledAgainstTheUnitsChanceThenWalksTheItemChances()
         {
             EnterEndless();
@@ -202,6 +215,12 @@ namespace Game.Tests
             Assert.Equal(1.2f, Time.timeScale, 3);
             Assert.True(Play.Host.Command("key DownArrow"));
             Assert.Equal(1f, Time.timeScale, 3);
+            // below zero the speed is kept, as Unity keeps it
+            for (int i = 0; i < 6; i++)
+            {
+                Play.Host.Command("key DownArrow");
+            }
+            Assert.InRange(Time.timeScale, 0f, 0.01f);
         }
     }
 }

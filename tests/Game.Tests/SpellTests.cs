@@ -23,11 +23,13 @@ namespace Game.Tests
 
             // the fire spell's 3-wide box on the ground row under the finger, 3 units to the right after the pan
             Character near = Spawn("10101", TeamType.Opponent, 4.3f);
+            Character nearToo = Spawn("10101", TeamType.Opponent, 3.2f);
             Character far = Spawn("10101", TeamType.Opponent, 8f);
             FightSceneManager.Instance.CurrentEnergy = 50;
             Play.Host.Command(CastAtOne);
-            // the leader's 30 x (1 - 0.15 / 1.15) x 1.2 (the spell's level 2) = 31.3
+            // the leader's 30 x (1 - 0.15 / 1.15) x 1.2 (the spell's level 2) = 31.3, on each in the box
             Assert.Equal(80 - 31, near.Blood);
+            Assert.Equal(80 - 31, nearToo.Blood);
             Assert.Equal(80, far.Blood);
             Assert.InRange(FightSceneManager.Instance.CurrentEnergy, 20, 25);
             Assert.True(SceneController.Instance.isSkillRelease);
@@ -104,11 +106,40 @@ namespace Game.Tests
             Assert.Equal(63, pair[1].Blood);
         }
 
-        static void CastFreeze(Character target)
+        static void Cast(string spell, Character target)
         {
             FightSceneManager.Instance.CurrentEnergy = 100;
-            Singleton<XJEventManager>.Instance.PostNotification(XJEventType.SKILL_RELEASE, null, new MagicSkillEventArgs("10002", target.transform.position));
+            Singleton<XJEventManager>.Instance.PostNotification(XJEventType.SKILL_RELEASE, null, new MagicSkillEventArgs(spell, target.transform.position));
             PlayerLoop.RunFrame();
+        }
+
+        static void CastFreeze(Character target)
+        {
+            Cast("10002", target);
+        }
+
+        [Fact]
+        public void ALightningBlastsItsTargetUpThenStunsItOnceItHasLanded()
+        {
+            EnterFight(null, new[] { "10001" });
+            QuietField();
+            Character enemy = Spawn("10101", TeamType.Opponent, 1f);
+            PlayerLoop.RunSeconds(0.5f);
+            float groundY = enemy.transform.position.y;
+            Cast("10001", enemy);
+            Assert.Equal(CharacterState.BEAT_UP, enemy.State);
+            RunUntil(() => enemy.transform.position.y > groundY + 1, 1);
+            Assert.True(enemy.ContainsBuff(BuffType.Buff_AntiFreeze_Temp));
+            // an attack it was making ends in the air, as its animation's end ends it
+            enemy.Attacks.FinishAttack();
+
+            RunUntil(() => enemy.State == CharacterState.BUFF_DIZZY, 2);
+            Assert.Equal(groundY, enemy.transform.position.y);
+            float x = enemy.transform.position.x;
+            RunUntil(() => !enemy.ContainsBuff(BuffType.Buff_Dizzy), 1);
+            Assert.Equal(x, enemy.transform.position.x);
+            PlayerLoop.RunSeconds(0.5f);
+            Assert.True(enemy.transform.position.x < x);
         }
 
         [Fact]

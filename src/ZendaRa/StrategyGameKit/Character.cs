@@ -580,6 +580,10 @@ namespace ZendaRa.StrategyGameKit
                 {
                     MaxBlood = StrategyGameData.Instance.stageDataConfig.stageDataDictionary[StrategyGameData.Instance.currentStageId].statueHp;
                 }
+                else if (IsBase)
+                {
+                    MaxBlood = characterData.hp;
+                }
             }
             // MaxBlood must be final here. The Blood setter already pushes to the panel before the
             // panel's Init runs.

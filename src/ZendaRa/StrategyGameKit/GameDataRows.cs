@@ -182,9 +182,14 @@ namespace ZendaRa.StrategyGameKit
         {
         }
 
+        /// <summary>
+        /// 代码里临时加的buff，和BuffConfig一样默认一直持续，直到被移除
+        /// </summary>
         public BuffData(BuffType buffType)
         {
             this.buffType = buffType;
+            duration = float.MaxValue;
+            interval = float.MaxValue;
         }
     }
 
