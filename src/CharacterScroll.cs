@@ -19,11 +19,6 @@ public class CharacterScroll : MonoBehaviour
     private int currentIndex;
     private float touchBeganX;
 
-    public int CurrentIndex
-    {
-        get { return currentIndex; }
-    }
-
     void Start()
     {
         List<CharacterData> characterDataList = StrategyGameData.Instance.characterDataConfig.characterDataList;

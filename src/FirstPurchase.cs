@@ -112,7 +112,7 @@ public class FirstPurchase : BaseView
     }
 
 
-    void Awake()
+    void awake()
     {
         Instance = this;
     }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using System.Text.Json;
+using LitJson;
 using UnityEngine;
 
 namespace ZendaRa
@@ -27,7 +27,7 @@ namespace ZendaRa
             if (texts == null)
             {
                 TextAsset asset = Resources.Load<TextAsset>("Data/Language_" + LanguageType);
-                texts = JsonSerializer.Deserialize<Dictionary<string, string>>(asset.text);
+                texts = JsonMapper.ToObject<Dictionary<string, string>>(asset.text);
             }
             string text;
             if (!texts.TryGetValue(key, out text))

@@ -1,5 +1,4 @@
-// Stand-in of UnityEngine.Component, Behaviour and MonoBehaviour: the life cycle, coroutines, Invoke and SendMessage.
-using System;
+// Stand-in of UnityEngine.Component, Behaviour and MonoBehaviour: the life cycle, coroutines and Invoke.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -46,16 +45,6 @@ namespace UnityEngine
             return gameObjectField.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObjectField.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return gameObjectField.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return gameObjectField.GetComponentInChildren<T>();
@@ -79,16 +68,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             return gameObjectField.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            gameObjectField.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObjectField.SendMessage(methodName, value);
         }
     }
 
@@ -157,12 +136,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = PlayerLoop.Invoke(this, methodName, value, out bool _) as IEnumerator;
+            IEnumerator routine = PlayerLoop.Invoke(this, methodName, null, out bool _) as IEnumerator;
             Coroutine co = StartCoroutine(routine);
             if (co != null)
             {
@@ -180,11 +154,6 @@ namespace UnityEngine
                     co.Stop();
                 }
             }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine?.Stop();
         }
 
         public void StopCoroutine(string methodName)
@@ -208,27 +177,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            PlayerLoop.invokes.Add(new PlayerLoop.PendingInvoke(this, methodName, Time.time + time, -1f));
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            PlayerLoop.invokes.Add(new PlayerLoop.PendingInvoke(this, methodName, Time.time + time, repeatRate));
-        }
-
-        public void CancelInvoke()
-        {
-            PlayerLoop.invokes.RemoveAll(i => i.owner == this);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            PlayerLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return PlayerLoop.invokes.Exists(i => i.owner == this && i.method == methodName);
+            PlayerLoop.invokes.Add(new PlayerLoop.PendingInvoke(this, methodName, Time.time + time));
         }
     }
 }

@@ -38,66 +38,12 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            until = Time.realtimeSinceStartup + time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Time.realtimeSinceStartup < until; }
-        }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone
-        {
-            get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -126,11 +72,6 @@ namespace UnityEngine
             this.owner = owner;
             root = routine;
             stack.Push(routine);
-        }
-
-        internal bool WaitsForEndOfFrame
-        {
-            get { return waitingFor is WaitForEndOfFrame; }
         }
 
         internal void Stop()

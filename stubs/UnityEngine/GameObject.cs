@@ -24,14 +24,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
-
         internal GameObject(string name, bool asset)
         {
             this.name = name;
@@ -223,11 +215,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null);
         }
 
         public void SendMessage(string methodName, object value)

@@ -1,5 +1,5 @@
 // Stand-in of UnityEngine.Input: the touches, mouse and keys the host set for the current frame.
-// The host's calls (PressKey, SetTouches, QueueDrag, SetMousePosition, Click) take effect at the next frame.
+// The host's calls (PressKey, QueueDrag, Click) take effect at the next frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,7 +33,6 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> nextKeys = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        private static readonly List<Touch> nextTouches = new List<Touch>();
         private static readonly Queue<Touch[]> plannedTouches = new Queue<Touch[]>();
         private static Touch[] touches = new Touch[0];
         private static Vector3 mousePositionField;
@@ -47,7 +46,6 @@ namespace UnityEngine
         {
             nextKeys.Clear();
             keys.Clear();
-            nextTouches.Clear();
             plannedTouches.Clear();
             touches = new Touch[0];
             mousePositionField = Vector3.zero;
@@ -60,12 +58,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key)
         {
             nextKeys.Add(key);
-        }
-
-        /// <summary>The host: these touches are on the screen in the next frame (after any planned by QueueDrag).</summary>
-        public static void SetTouches(params Touch[] touches)
-        {
-            nextTouches.AddRange(touches);
         }
 
         /// <summary>
@@ -93,12 +85,6 @@ namespace UnityEngine
             get { return plannedTouches.Count; }
         }
 
-        /// <summary>The host: the mouse pointer is there (screen points, from the bottom-left) from the next frame on.</summary>
-        public static void SetMousePosition(Vector2 position)
-        {
-            nextMousePosition = position;
-        }
-
         /// <summary>The host: the mouse moves there and its button goes down in the next frame (a GUI.Button press).</summary>
         public static void Click(Vector2 position)
         {
@@ -112,14 +98,7 @@ namespace UnityEngine
             keys.UnionWith(nextKeys);
             nextKeys.Clear();
 
-            List<Touch> now = new List<Touch>();
-            if (plannedTouches.Count > 0)
-            {
-                now.AddRange(plannedTouches.Dequeue());
-            }
-            now.AddRange(nextTouches);
-            nextTouches.Clear();
-            touches = now.ToArray();
+            touches = plannedTouches.Count > 0 ? plannedTouches.Dequeue() : new Touch[0];
 
             mouseDown = nextMouseDown;
             nextMouseDown = false;

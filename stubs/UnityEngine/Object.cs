@@ -71,11 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            DestroyImmediate(obj, false);
-        }
-
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
             if (obj)

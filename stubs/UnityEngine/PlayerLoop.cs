@@ -33,15 +33,13 @@ namespace UnityEngine
         {
             public readonly MonoBehaviour owner;
             public readonly string method;
-            public float at;
-            public readonly float repeat;
+            public readonly float at;
 
-            public PendingInvoke(MonoBehaviour owner, string method, float at, float repeat)
+            public PendingInvoke(MonoBehaviour owner, string method, float at)
             {
                 this.owner = owner;
                 this.method = method;
                 this.at = at;
-                this.repeat = repeat;
             }
         }
 
@@ -211,14 +209,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (inv.repeat > 0)
-                {
-                    inv.at += inv.repeat;
-                }
-                else
-                {
-                    invokes.Remove(inv);
-                }
+                invokes.Remove(inv);
                 if (inv.owner && inv.owner.gameObject.activeInHierarchy)
                 {
                     Invoke(inv.owner, inv.method, null, out _);

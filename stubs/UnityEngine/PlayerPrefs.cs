@@ -61,11 +61,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         }
 
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
         public static string GetString(string key, string defaultValue)
         {
             return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;

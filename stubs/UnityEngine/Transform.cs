@@ -59,16 +59,6 @@ namespace UnityEngine
             get { return parentField == null ? localScaleField : Vector3.Scale(parentField.lossyScale, localScaleField); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = localPositionField + localRotationField * Vector3.Scale(localScaleField, p);
@@ -232,19 +222,9 @@ namespace UnityEngine
             return false;
         }
 
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position += relativeTo == Space.World ? translation : rotation * translation;
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
         }
 
         public void Translate(float x, float y, float z, Space relativeTo)

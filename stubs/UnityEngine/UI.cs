@@ -18,10 +18,6 @@ namespace UnityEngine
     }
 
     // The game only names the type (WinView reads LTLocalization.LanguageType into it) and uses no value of it.
-    public enum SystemLanguage
-    {
-    }
-
     public sealed class Canvas : Behaviour
     {
         [SerializeField] private bool m_OverrideSorting;

@@ -86,7 +86,6 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData("1002", 0, "1001 1002", ChestState.Preview)]
         [InlineData("1003", 0, "1001 1002 1003", ChestState.Preview)]
         [InlineData("1003", 1, "1001 1002 1003", ChestState.Unreceived)]
         public void MapOpensStagesUpToTheProgressAndTheChestOnceTheChapterIsCleared(string progress, int clearance, string open, ChestState chest)

@@ -9,7 +9,7 @@ namespace Game.Tests
     public class HomeTests
     {
         /// <summary>A fresh game booted into the home scene, its menu open.</summary>
-        public static void EnterHome()
+        internal static void EnterHome()
         {
             Engine.Fresh();
             Assert.Equal(LoadEvenetType.SUCCESS, Play.Host.Start());

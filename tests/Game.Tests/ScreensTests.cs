@@ -131,14 +131,13 @@ namespace Game.Tests
         {
             EnterHome();
             Click("HomeSceneMainMenuView/FirstBuy");
-            Assert.NotNull(FirstPurchase.Instance);
             Assert.Equal("5000", TextOf("FirstPurchase/BG/gold/Text"));
             Click("FirstPurchase/BG/Button");
             Assert.Equal(1000, Profile.Gold);
             Assert.Equal("HomeSceneMainMenuView", Top);
 
             Click("HomeSceneMainMenuView/FirstBuy");
-            FirstPurchase.Instance.Success("9999");
+            View("FirstPurchase").GetComponent<FirstPurchase>().Success("9999");
             Play.Host.Settle();
             Assert.Equal(6000, Profile.Gold);
             Assert.Equal(400, Profile.Diamond);

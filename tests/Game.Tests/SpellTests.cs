@@ -179,7 +179,7 @@ namespace Game.Tests
             PlayerLoop.RunSeconds(1);
             enemy.Blood = 1;
             CastFreeze(enemy);
-            Assert.Single(enemy.GetComponents<Buff_Freeze>());
+            Assert.Single(enemy.gameObject.GetComponents<Buff_Freeze>());
             Assert.Equal(0, enemy.Blood);
             Assert.False(enemy.IsDead);
             // the first freeze's 2 seconds, not the second's

@@ -5,6 +5,5 @@ namespace ZendaRa.StrategyGameKit
     /// </summary>
     public interface IHurtable
     {
-        void Damage(DamageInfo info);
     }
 }

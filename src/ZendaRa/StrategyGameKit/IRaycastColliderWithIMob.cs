@@ -5,6 +5,5 @@ namespace ZendaRa.StrategyGameKit
 	/// </summary>
 	public interface IRaycastColliderWithIMob
 	{
-		IMob Mob { get; set; }
 	}
 }
