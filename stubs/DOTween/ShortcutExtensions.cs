@@ -45,22 +45,23 @@ namespace DG.Tweening
         /// <summary>Moves the world position to endValue in a straight line, hopping numJumps times jumpPower high on the way.</summary>
         public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
         {
-            Vector3 start = Vector3.zero;
-            Sequence sequence = new Sequence(target);
-            sequence.Insert(0f, new ActionTweener(target, duration,
-                () => start = target.position,
-                t => target.position = Snap(JumpPoint(start, endValue, jumpPower, numJumps, t), snapping)));
-            return TweenManager.Play(sequence);
+            return Jump(target, endValue, jumpPower, numJumps, duration, snapping, () => target.position, p => target.position = p);
         }
 
         /// <summary>As DOJump, on the local position.</summary>
         public static Sequence DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
         {
+            return Jump(target, endValue, jumpPower, numJumps, duration, snapping, () => target.localPosition, p => target.localPosition = p);
+        }
+
+        /// <summary>A position hopped from where it is at the tween's start to endValue.</summary>
+        private static Sequence Jump(Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping, System.Func<Vector3> read, System.Action<Vector3> write)
+        {
             Vector3 start = Vector3.zero;
             Sequence sequence = new Sequence(target);
             sequence.Insert(0f, new ActionTweener(target, duration,
-                () => start = target.localPosition,
-                t => target.localPosition = Snap(JumpPoint(start, endValue, jumpPower, numJumps, t), snapping)));
+                () => start = read(),
+                t => write(Snap(JumpPoint(start, endValue, jumpPower, numJumps, t), snapping))));
             return TweenManager.Play(sequence);
         }
 
