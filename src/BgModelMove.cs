@@ -62,7 +62,8 @@ public class BgModelMove : MonoBehaviour
             // Initial x is i * 3.5 + 0.6, e.g. 0.6, 4.1, ... 21.6 for the seven models.
             this.bgModelList[i].transform.position = new Vector3((float)i * this.itemHorizontalSpace + this.itemHorizontalSpaceOffset, 0f, 3.6f);
         }
-        // With 7 models the bounds are -10.5 and 10.5; C# integer division makes 7 / 2 give 3.
+        // With 7 models the bounds are -12.25 and 12.25, as far apart as the seven spacings of the
+        // cycle, so a wrapped model lands inside them; C# integer division makes 7 / 2 give 3.
         if (this.bgModelList.Count % 2 == 0)
         {
             this.minShift = (float)(-this.bgModelList.Count / 2) * this.itemHorizontalSpace;
@@ -70,8 +71,8 @@ public class BgModelMove : MonoBehaviour
         }
         else
         {
-            this.minShift = (float)(-this.bgModelList.Count / 2) * this.itemHorizontalSpace;
-            this.maxShift = (float)(this.bgModelList.Count / 2) * this.itemHorizontalSpace;
+            this.minShift = (float)(-this.bgModelList.Count / 2) * this.itemHorizontalSpace - this.itemHorizontalSpace / 2f;
+            this.maxShift = (float)(this.bgModelList.Count / 2) * this.itemHorizontalSpace + this.itemHorizontalSpace / 2f;
         }
     }
 
@@ -127,13 +128,12 @@ public class BgModelMove : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves the parent by moveSize spacings over 0.5 s, then snaps x to a multiple of the spacing.
+    /// Moves the parent by moveSize spacings over 0.5 s, then snaps x to the nearest multiple of the spacing.
     /// </summary>
     public void ModelMove(int moveSize)
     {
         base.transform.DOMoveX(base.transform.position.x + moveSize * itemHorizontalSpace, 0.5f, false).OnComplete(delegate {
-            // The int cast truncates toward zero, so negative positions snap toward zero.
-            base.transform.position = new Vector3((int)(base.transform.position.x / itemHorizontalSpace) * itemHorizontalSpace, base.transform.position.y, base.transform.position.z);
+            base.transform.position = new Vector3(Mathf.Round(base.transform.position.x / itemHorizontalSpace) * itemHorizontalSpace, base.transform.position.y, base.transform.position.z);
         });
     }
 }

@@ -83,7 +83,10 @@ public class HomeSceneMainMenuView : BaseView
 		}else{
 			AudioManager.Instance.SoundStatus = false;
 		}
-		AudioManager.Instance.SoundStatus = true;
+		if (!PlayerPrefs.HasKey("hasSound"))
+		{
+			AudioManager.Instance.SoundStatus = true;
+		}
 
 
 		adsRewardBtn = transform.Find("adsReward/Button").GetComponent<Button>();
@@ -117,6 +120,7 @@ public class HomeSceneMainMenuView : BaseView
 
 		GameObject j = GameObject.Find("bg(Clone)");
 		imgBgDefenseShow = j.transform.Find("ground/ta").GetComponent<SpriteRenderer>();
+		Tower = imgBgDefenseShow;
 		UpdateDefenseShow(StrategyGameData.Instance.weaponConfig.weaponDataDictionary[currentWeaponId].WeaponSpriteName);
 		playerEquipSpriteArray = WiardGameData.Instance.UISpriteArray.playerEquipSprites;
 

@@ -33,11 +33,14 @@ namespace ZendaRa {
 				}
 
 				/// <summary>
-				/// Recolours against the object stored by Init; if the event fires before Init has
-				/// run, zendaRaObject is still null here.
+				/// Recolours against the object stored by Init; before Init has run, and in the
+				/// maxed state, there is no price to colour.
 				/// </summary>
 				private void adsRefresh ()
 				{
+						if (zendaRaObject == null || !GetComponent<Button>().enabled) {
+								return;
+						}
 						// Red means the player cannot yet pay, green means AdsCount covers
 						// adsNeed; e.g. 3 credits against adsNeed 5 shows red.
 						if(StrategyGameData.Instance.profile.AdsCount < zendaRaObject.adsNeed){
@@ -68,6 +71,10 @@ namespace ZendaRa {
 						// The label branch runs only when adsText is assigned; the click handler
 						// below is attached either way.
 						if (adsText != null) { //固定文字
+								// A reused button may still be in an earlier maxed state.
+								button.enabled = true;
+								adsCoinText.gameObject.SetActive(true);
+								coinImg.gameObject.SetActive(true);
 								ZendaRaObjectType zendaRaObjectType = zendaRaObject.objectType;
 								switch (zendaRaObjectType) { 
 								case ZendaRaObjectType.CHARACTER: //购买角色

@@ -255,12 +255,17 @@ namespace ZendaRa
 		}
 
 		/// <summary>
-		/// Redraws only the page given by cutPageType, because an upgrade or purchase made on the
-		/// screen above may have changed the profile.
+		/// Puts the preview renderers back to the orders GeneratePlayer gives them, then redraws
+		/// only the page given by cutPageType, because an upgrade or purchase made on the screen
+		/// above may have changed the profile.
 		/// </summary>
 		public override void OnResume(BaseContext context)
 		{
 			base.OnResume(context);
+
+			obj.transform.Find("Skeleton").GetComponent<MeshRenderer>().sortingOrder = 1;
+
+			obj.transform.Find("Skeleton/BoneFollow").GetComponent<MeshRenderer>().sortingOrder = 2;
 
 			if (this.cutPageType == CutPageType.Weapon)
 			{
@@ -1019,7 +1024,7 @@ namespace ZendaRa
 			obj.transform.Find("Skeleton").GetComponent<SkeletonAnimation>().AnimationName = "IDLE0";
 
 			// Orders 1 and 2 draw the weapon-following bone above the body and the body above UI
-			// at order 0. OnPause lowers both to -1.
+			// at order 0. OnPause lowers both to -1 and OnResume raises them again.
 			obj.transform.Find("Skeleton").GetComponent<MeshRenderer>().sortingLayerName = "UI";
 
 			obj.transform.Find("Skeleton").GetComponent<MeshRenderer>().sortingOrder = 1;

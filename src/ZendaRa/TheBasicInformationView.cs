@@ -700,11 +700,11 @@ namespace ZendaRa
 
         /// <summary>
         /// Copies entries in config order and stops at the first negative sortId. Entries after
-        /// that point are never shown. The loop bound leaves out the final config entry.
+        /// that point are never shown.
         /// </summary>
         void AttackDataLoad()
         {
-            for (int i = 0; i < (StrategyGameData.Instance.attackDataConfig.attackDataList.Count-1); i++)
+            for (int i = 0; i < StrategyGameData.Instance.attackDataConfig.attackDataList.Count; i++)
             {
                 if (StrategyGameData.Instance.attackDataConfig.attackDataList[i].sortId < 0)
                 {

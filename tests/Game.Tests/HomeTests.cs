@@ -63,6 +63,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BackgroundModelsSettleBetweenTheirBounds()
+        {
+            EnterHome();
+            Transform models = GameObject.Find("bg(Clone)/models").transform;
+            PlayerLoop.RunSeconds(1f);
+            float[] settled = new float[models.childCount];
+            for (int i = 0; i < settled.Length; i++)
+            {
+                settled[i] = models.GetChild(i).position.x;
+            }
+            PlayerLoop.RunFrame();
+            for (int i = 0; i < settled.Length; i++)
+            {
+                Assert.Equal(settled[i], models.GetChild(i).position.x);
+            }
+        }
+
+        [Fact]
         public void ProfileSurvivesARestart()
         {
             EnterHome();

@@ -277,6 +277,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEquipmentUpgradeShowsOnTheHomeTower()
+        {
+            EnterHome();
+            SpriteRenderer tower = GameObject.Find("bg(Clone)/ground/ta").GetComponent<SpriteRenderer>();
+            Assert.Equal("1", tower.sprite.name);
+            ContextManager.Instance.Push(new UpgradePlayerContext());
+            Play.Host.Settle();
+            Click("UpgradePlayerView/box_down/Button_cutpage2");
+            Click("UpgradePlayerView/box_down/main_equip/buyequip/gold/Button_gold");
+            Click("UpgradePlayerView/return");
+            Assert.Equal("HomeSceneMainMenuView", Top);
+            Assert.Equal("2", tower.sprite.name);
+        }
+
+        [Fact]
+        public void ThePlayerScreenDrawsItsPreviewAboveTheUiAgainAfterATip()
+        {
+            EnterHome();
+            ContextManager.Instance.Push(new UpgradePlayerContext());
+            Play.Host.Settle();
+            Click("UpgradePlayerView/box_down/main_weapon/buyweapon/ads/Button_ads");
+            Assert.Equal("CommonTipView", Top);
+            Click("CommonTipView/bg/Button_cancel");
+            Assert.Equal("UpgradePlayerView", Top);
+            Transform skeleton = View("UpgradePlayerView/Player(Clone)/Skeleton");
+            Assert.Equal(1, skeleton.GetComponent<MeshRenderer>().sortingOrder);
+            Assert.Equal(2, skeleton.Find("BoneFollow").GetComponent<MeshRenderer>().sortingOrder);
+        }
+
+        [Fact]
+        public void TheSkillScreenListsTheLastConfiguredSkill()
+        {
+            EnterHome();
+            StrategyGameData.Instance.attackDataConfig.attackDataList.RemoveAll(attack => attack.sortId < 0);
+            ContextManager.Instance.Push(new TheBasicInformationContext());
+            Play.Host.Settle();
+            Click("TheBasicInformationView/box_down/BtnSkill");
+            Assert.Equal(3, View("TheBasicInformationView/box_down/mianSkill/BGRoot/BG_Skill/Skills/Skills").childCount);
+            Click("TheBasicInformationView/box_down/mianSkill/BGRoot/BG_Skill/Skills/Skills/10002/Button");
+        }
+
+        [Fact]
         public void UnlockDialogPaysWithDiamondsAndUnlocksTheScrollerItem()
         {
             EnterHome();
