@@ -73,8 +73,10 @@ public class AI_Mx100 : AI
 	public override void Reset()
 	{
 		base.Reset();
-		// Setting this to true means no pause gets scheduled until FindTarget asks for one again.
+		// Setting this to true means no pause gets scheduled until FindTarget asks for one again,
+		// so a hold left from before the reset is released here.
 		stupidWaitInvoked = true;
+		justStopRun = false;
 		minDistanceCharacterIsInMyLeftOrRight = 0;
 		myTargetList_attack1.Clear();
 		myTargetList_attack2.Clear();
@@ -111,7 +113,8 @@ public class AI_Mx100 : AI
 		{
 			if (attackDataDictionary[character.CharacterData.attackId_2].attackType != AttackType.PassiveAttack)
 			{
-				attack2 = character.Attacks.AttackList[1];
+				// A passive attack 1 is not in the list, so attack 2 is always its last entry.
+				attack2 = character.Attacks.AttackList[character.Attacks.AttackList.Count - 1];
 			}
 		}
 		else
@@ -456,7 +459,7 @@ public class AI_Mx100 : AI
 
 		if (attack2 != null && attack2.attackData.attackType == AttackType.Skill && minDistanceCharacter_attack2 != null && attack2.CurrentCD <= 0)
 		{
-			attacks_Mx100.PrepareAttackData(minDistanceCharacter_attack2, 1);
+			attacks_Mx100.PrepareAttackData(minDistanceCharacter_attack2, character.Attacks.AttackList.Count - 1);
 			PrepareAttack = true;
 			SwitchDirection(minDistanceCharacter_attack2);
 			RefreshDebugLog(1);
@@ -474,7 +477,7 @@ public class AI_Mx100 : AI
 
 		if (attack2 != null && minDistanceCharacter_attack2 != null && attack2.CurrentCD <= 0)
 		{
-			attacks_Mx100.PrepareAttackData(minDistanceCharacter_attack2, 1);
+			attacks_Mx100.PrepareAttackData(minDistanceCharacter_attack2, character.Attacks.AttackList.Count - 1);
 			PrepareAttack = true;
 			SwitchDirection(minDistanceCharacter_attack2);
 			RefreshDebugLog(1);

@@ -126,9 +126,11 @@ public class AI_Mx104 : AI
     public override void Reset()
     {
         base.Reset();
-        // Setting this to true stops Sense from scheduling a new wait after a reset. The target
-        // lists are emptied so that no stale characters carry over.
+        // Setting this to true stops Sense from scheduling a new wait after a reset, so a hold
+        // left from before the reset is released here. The target lists are emptied so that no
+        // stale characters carry over.
         stupidWaitInvoked = true;
+        justStopRun = false;
         minDistanceCharacterIsInMyLeftOrRight = 0;
         myTargetList_attack1.Clear();
         myTargetList_attack2.Clear();
@@ -158,7 +160,8 @@ public class AI_Mx104 : AI
         debugLog = GetComponentInChildren<DebugLog>(true);
 
         // "-1" marks an unused weapon slot. attackId_1 maps to AttackList[0] and attackId_2 maps
-        // to AttackList[1].
+        // to the last entry, AttackList[1], or AttackList[0] when attack 1 is passive and so not
+        // in the list.
         if (!character.CharacterData.attackId_1.Equals("-1"))
         {
             if (attackDataDictionary[character.CharacterData.attackId_1].attackType != AttackType.PassiveAttack)
@@ -174,7 +177,7 @@ public class AI_Mx104 : AI
         {
             if (attackDataDictionary[character.CharacterData.attackId_2].attackType != AttackType.PassiveAttack)
             {
-                attack2 = character.Attacks.AttackList[1];//可能为null
+                attack2 = character.Attacks.AttackList[character.Attacks.AttackList.Count - 1];//可能为null
             }
         }
         else
@@ -483,7 +486,7 @@ public class AI_Mx104 : AI
         opponentTeamList = CharacterLoader.Instance.OpponentTeamList;
         playerTeamList = CharacterLoader.Instance.PlayerTeamList;
 
-        if (!character.CharacterData.attackId_1.Equals("-1"))
+        if (attack1 != null && !character.CharacterData.attackId_1.Equals("-1"))
         {
             // The cast has zero length along Vector2.zero, so it works as an overlap test of a
             // circle of radius attackDistance_1 around the unit. Only the first 100 hits fit the
@@ -523,7 +526,7 @@ public class AI_Mx104 : AI
                 }
             }
         }
-        if (!character.CharacterData.attackId_2.Equals("-1"))
+        if (attack2 != null && !character.CharacterData.attackId_2.Equals("-1"))
         {
 
             // This is the same overlap scan as for attack 1, using attackDistance_2 and its own
@@ -782,7 +785,7 @@ public class AI_Mx104 : AI
             && myMinDistanceSkyTarget == null
             )
         {
-            attacks_Mx100.PrepareAttackData(minDistanceCharacter_attack2, 1);
+            attacks_Mx100.PrepareAttackData(minDistanceCharacter_attack2, character.Attacks.AttackList.Count - 1);
             PrepareAttack = true;
             SwitchDirection(minDistanceCharacter_attack2);
             RefreshDebugLog(1);

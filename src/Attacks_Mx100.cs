@@ -129,9 +129,11 @@ public class Attacks_Mx100 : Attacks
             AttackList_CDover.Clear();
         }
         wantsAttack = false;
-        // AttackList was cleared just above, so this loop has nothing to visit here; it also
-        // assumes AttackList is not null.
-        ResetAllCD();
+        // AttackList was cleared just above, so this loop has nothing to visit here.
+        if (AttackList != null)
+        {
+            ResetAllCD();
+        }
     }
 
     /// <summary>
@@ -457,6 +459,21 @@ public class Attacks_Mx100 : Attacks
         // projectile table, and an unknown id throws inside the coroutine.
         string[] segmentArray = attackData.segments.Split('|');
 
+        // propType is set before StartCoroutine, because a segment with no delay runs in the same
+        // frame, so a zero-delay attack finishes inside StartCoroutine and reads it there.
+        if (attackData.propType == PropType.Projectile)
+        {
+            propType = PropType.Projectile;
+        }
+        else
+        {
+            propType = PropType.DamageBox;
+        }
+
+        // Sets RollState to 0; it is raised to 1 only when the coroutine matching propType
+        // finishes every segment.
+        OnBeforeAttackRoll();
+
         switch (attackData.propType)
         {
             case PropType.DamageBox:
@@ -472,21 +489,6 @@ public class Attacks_Mx100 : Attacks
             default:
                 break;
         }
-        // propType is set after StartCoroutine, but each coroutine reads it only after its whole
-        // loop. A segment with no delay runs in the same frame, so for a zero-delay attack the
-        // check sees the previous attack's propType.
-        if (attackData.propType == PropType.Projectile)
-        {
-            propType = PropType.Projectile;
-        }
-        else
-        {
-            propType = PropType.DamageBox;
-        }
-
-        // Sets RollState to 0; it is raised to 1 only when the coroutine matching propType
-        // finishes every segment.
-        OnBeforeAttackRoll();
     }
 
     /// <summary>

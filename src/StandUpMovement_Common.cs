@@ -38,6 +38,7 @@ public class StandUpMovement_Common : StandUpMovement {
     public override bool LosingControl()
     {
         moveFront = false;
+        StopAllCoroutines();
         return false;
     }
 

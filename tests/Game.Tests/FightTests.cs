@@ -87,6 +87,8 @@ namespace Game.Tests
             Assert.Equal("FightView", Top);
             Assert.Equal(500, Fight.EnemyBase.MaxBlood);
             Assert.Equal(new Vector3(-9.2f, -2.6f, 0), Fight.MainPlayer.transform.position);
+            Assert.True(Fight.PlayerBase.IsBase);
+            Assert.False(Fight.PlayerBase.IsLeaderPlayer);
 
             PlayerLoop.RunSeconds(4);
             Character mine = CharacterLoader.Instance.PlayerTeamList.First(c => c.CharacterData.Id == "101");
@@ -109,6 +111,9 @@ namespace Game.Tests
             Character theirs = Spawn("10101", TeamType.Opponent, 1.5f);
             Character nearLeader = Spawn("10101", TeamType.Opponent, -7f);
 
+            // the swordsman's boxes all start at once, so its roll is finished as soon as the attack starts
+            RunUntil(() => mine.Attacks.IsAttacking, 3);
+            Assert.Equal(1, mine.Attacks.RollState);
             RunUntil(() => theirs.Blood < theirs.MaxBlood && nearLeader.Blood < nearLeader.MaxBlood, 3);
             // a unit: 20 x (1 - 0.15 / 1.15) + 0.7 = 18.09; the leader: 30 x (1 - 0.15 / 1.15 + 0.7) x rate 1 = 47.09
             Assert.Equal(80 - 18, theirs.Blood);
@@ -134,6 +139,26 @@ namespace Game.Tests
             PlayerLoop.RunSeconds(3);
             Assert.Equal(flyer.MaxBlood, flyer.Blood);
             Assert.True(swordsman.Blood < swordsman.MaxBlood);
+        }
+
+        [Fact]
+        public void AFlyerWithAPassiveAttackFightsWithItsOtherOne()
+        {
+            // the first attack passive: the flyer hits a swordsman under it with the second
+            EnterFight();
+            QuietField();
+            Data.attackDataConfig.attackDataDictionary["1005"].attackType = AttackType.PassiveAttack;
+            Spawn("104", TeamType.Player, 0.8f, -1.7f);
+            Character swordsman = Spawn("10101", TeamType.Opponent, 0);
+            RunUntil(() => swordsman.Blood < swordsman.MaxBlood, 3);
+
+            // the second attack passive: two flyers fight with the first
+            EnterFight();
+            QuietField();
+            Data.attackDataConfig.attackDataDictionary["1006"].attackType = AttackType.PassiveAttack;
+            Spawn("104", TeamType.Player, 0, -1.7f);
+            Character flyer = Spawn("10401", TeamType.Opponent, 0.8f, -1.7f);
+            RunUntil(() => flyer.Blood < flyer.MaxBlood, 3);
         }
 
         [Fact]

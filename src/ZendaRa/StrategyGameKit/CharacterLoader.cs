@@ -220,6 +220,8 @@ namespace ZendaRa.StrategyGameKit
                     cData = StrategyGameData.Instance.characterDataConfig.characterDataDictionary["997"];
                     break;
             }
+            // Edits are made on a clone so the shared leader template keeps its original values.
+            cData = cData.Clone();
             cData.Id = "Player";
             cData.attack = weaponDataDic[StrategyGameData.Instance.profile.WeaponId].Attack;
             cData.defence = weaponDataDic[StrategyGameData.Instance.profile.EquipId].Defence;
@@ -248,7 +250,7 @@ namespace ZendaRa.StrategyGameKit
             CharacterData baseData = oriBaseData.Clone();
 
             if (teamType == TeamType.Player)
-                baseData.Id = "Player";
+                baseData.Id = "Base";
             else
                 baseData.Id = "Base";
             // The "Base" id set above is what makes ChangeSkin use skin "0" and GenerateOneUnit
