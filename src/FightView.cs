@@ -217,6 +217,7 @@ public class FightView : BaseView
         energyTextText.Append("/");
         energyTextText.Append(energyMax);
         energyText.text = (energyTextText).ToString();
+        endlessEnergyText.text = (int)FightSceneManager.Instance.CurrentEnergy + "".ToString();
         // Float divided by int gives a float fraction: 45 energy with a maximum of 90 fills 0.5. A
         // zero maximum gives infinity or NaN.
         magicBlood.fillAmount = FightSceneManager.Instance.CurrentEnergy / energyMax;

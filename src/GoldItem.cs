@@ -114,10 +114,9 @@ public class GoldItem : PoolObject
     IEnumerator Fly_Ground()
     {
         {
-            lerpPosition = transform.position;
-
             // Waits out the hop before flying toward the counter.
             yield return Yielders.GetWaitForSeconds(flyWaitTime);
+            lerpPosition = transform.position;
 
 
             if (cashType == GameCashType.DIAMOND)

@@ -120,6 +120,8 @@ namespace Game.Tests
             Assert.Equal("10", Label("FightView/endless/box_gold/Text"));
             Assert.Equal("1", Label("FightView/endless/box_diamond/Text"));
             Assert.Equal("击杀:   2", Label("FightView/endless/killEnemyCount"));
+            Assert.True(Fight.CurrentEnergy >= 1);
+            Assert.Equal(((int)Fight.CurrentEnergy).ToString(), Label("FightView/endless/box_energy/Text"));
 
             Assert.Equal(new[] { "2" }, Submitted(LoseTheBase));
             Assert.Equal(2, PlayerPrefs.GetInt("HighScore"));
@@ -131,6 +133,27 @@ namespace Game.Tests
             Assert.Equal(Play.Scenes.Home, PlayerLoop.ActiveScene);
             Assert.Equal(1, Time.timeScale);
             Assert.Equal(1010, Data.profile.Gold);
+        }
+
+        [Fact]
+        public void AGroundDropFliesToItsCounterFromWhereItLanded()
+        {
+            EnterEndless();
+            foreach (NPCData npc in Data.npcConfig.npcDataList)
+            {
+                npc.dropChance = 1;
+            }
+            DropTable(Item(GameCashType.GOLD, 10, 1));
+            Spawn("10101", TeamType.Opponent, -6.5f);
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<GoldItem>() != null, 30);
+            Transform item = UnityEngine.Object.FindObjectOfType<GoldItem>().transform;
+
+            // the hop lasts 0.5 s; the fly starts after at least 0.82 s
+            PlayerLoop.RunSeconds(0.6f);
+            Vector3 landed = item.position;
+            RunUntil(() => item.position != landed, 2);
+            Vector3 first = Vector3.Lerp(landed, DropPackManager.Instance.UI_gold.position, 0.15f);
+            Assert.True((item.position - first).magnitude < 0.01f, item.position + " " + first);
         }
 
         [Fact]
