@@ -20,8 +20,8 @@ public class BloodPanel : MonoBehaviour
     public void Init(Character character,float currentBlood, float bloodMax) {
         this.currentBlood = currentBlood;
         this.bloodMax = bloodMax;
-        lastTimeBlood = character.MaxBlood;
-        bloodBar.fillAmount = 1f;
+        lastTimeBlood = currentBlood;
+        bloodBar.fillAmount = currentBlood / bloodMax;
         this.character = character;
     }
 

@@ -191,7 +191,7 @@ public class DropPackManager : MonoBehaviour {
 
             goldItem.Init(new Vector3(characterPosition.x, characterPosition.y + 1, -2f),
                                     characterPosition + new Vector3(ran2 * Mathf.Cos(ran1), ran2 * Mathf.Sin(ran1) / 2, -2f),
-                                    1 + (ran2 - radius) * (flyTime_max - flyTime_min),
+                                    1 + ran2 / radius * (flyTime_max - flyTime_min),
                                     dropItem.cashType, character.CharacterData.selfType,
                                     dropItem,
                                     i == 0 ? true : false);
@@ -249,7 +249,7 @@ public class DropPackManager : MonoBehaviour {
 
                     goldItem.Init(new Vector3(characterPosition.x, characterPosition.y + 1, -2f),
                                             characterPosition + new Vector3(ran2 * Mathf.Cos(ran1), ran2 * Mathf.Sin(ran1) / 2, -2f),
-                                            1 + (ran2 - radius) * (flyTime_max - flyTime_min),
+                                            1 + ran2 / radius * (flyTime_max - flyTime_min),
                                             dropPackageData.dropItemList[i].cashType, character.CharacterData.selfType,
                                             dropPackageData.dropItemList[i],
                                             n == 0 ? true : false);

@@ -71,8 +71,8 @@ public class FloatTextItem : PoolObject
     /// <param name="scaleFactor"></param>
     public void Add(string text, Transform parent, Vector3 localPosition, Color color, float time, float scaleFactor)
     {
-        // These stay on the pooled item, so later plain Add calls on the same object reuse this
-        // colour, time and scale.
+        // These stay on the item for this popup only; PlayAnimation puts the defaults back before
+        // it returns to the pool.
         this.time = time;
         this.color = color;
         this.scaleFactor = scaleFactor;
@@ -84,6 +84,8 @@ public class FloatTextItem : PoolObject
     {
         transform.SetParent(parent);
         transform.localPosition = localPosition;
+        initPosition = localPosition;
+        floatDirection = FloatDirection.RIGHT;
         transform.localScale = Vector3.one * scaleFactor;
 
         this.text.text = text;
@@ -96,8 +98,8 @@ public class FloatTextItem : PoolObject
     {
         if (local)
         {
-            // floatDirection is set only by the world-space Add, so this uses whatever value is
-            // left from the item's last use; initPosition is reused in the same way.
+            // The local Add jumps right from its local position, the world-space Add's default
+            // direction.
             switch (floatDirection)
             {
                 case FloatDirection.LEFT:
@@ -153,6 +155,9 @@ public class FloatTextItem : PoolObject
         text.DOColor(Color.clear, time * 0.5f);
         yield return Yielders.GetWaitForSeconds(time * 0.5f);
 
+        time = 2f;
+        color = Color.gray;
+        scaleFactor = 1f;
         ResourceManager.Instance.ReturnObjectToPool(gameObject);
     }
 }

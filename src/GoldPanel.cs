@@ -85,11 +85,12 @@ public class GoldPanel : MonoBehaviour
                 // already hold the new total.
                 oldGoldInt = StrategyGameData.Instance.profile.Gold;
                 goldText.text = oldGoldInt + "";
-                // Usually false at this point, because play ends on the first frame past 0.5s, so
-                // the tip can stay active.
+                // Play goes on settling until 0.7s, then hides the tip.
                 if (time > 0.7f)
+                {
                     tip.gameObject.SetActive(false);
-                play = false;
+                    play = false;
+                }
             }
             else //没有完全增加结束的时候
             {

@@ -77,8 +77,6 @@ public class HUDText : MonoBehaviour
             txt = hudText.AddComponent<Text>(); //添加Text组件
             txt.font = fonts[fontIndex];
             txt.fontSize = fontSize;
-            // Colour is set only when the component is first added; reused pooled objects keep
-            // their old colour.
             txt.color = color;
             animator = hudText.AddComponent<Animator>(); //添加animator组件
             animator.runtimeAnimatorController = controllers[controllerIndex];
@@ -88,6 +86,7 @@ public class HUDText : MonoBehaviour
             txt = hudText.GetComponent<Text>();
             txt.font = fonts[fontIndex];
             txt.fontSize = fontSize;
+            txt.color = color;
             animator = hudText.GetComponent<Animator>();
             animator.runtimeAnimatorController = controllers[controllerIndex];
         }
@@ -107,7 +106,7 @@ public class HUDText : MonoBehaviour
 
         txt.alignment = TextAnchor.MiddleCenter;
 
-        // The label goes back to the pool after lifeCycle even if DestroyAll already returned it.
+        // The label goes back to the pool after lifeCycle unless DestroyAll returned it first.
         StartCoroutine(Recycle(lifeCycle, hudText));
     }
 
@@ -118,15 +117,15 @@ public class HUDText : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns only active children of this object, while labels are parented to targetPoint, so
-    /// they are cleared only when targetPoint is this transform.
+    /// Returns the active labels under targetPoint and stops their pending recycles.
     /// </summary>
     public void DestroyAll()
     {
-        for (int i = 0; i < transform.childCount; i++)
+        StopAllCoroutines();
+        for (int i = 0; i < targetPoint.childCount; i++)
         {
-            if (transform.GetChild(i).gameObject.activeSelf)
-                ResourceManager.Instance.ReturnObjectToPool(transform.GetChild(i).gameObject);
+            if (targetPoint.GetChild(i).gameObject.activeSelf)
+                ResourceManager.Instance.ReturnObjectToPool(targetPoint.GetChild(i).gameObject);
         }
     }
 }

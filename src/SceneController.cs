@@ -161,6 +161,8 @@ public class SceneController : MonoBehaviour
                     Singleton<XJEventManager>.Instance.PostNotification(XJEventType.SKILL_END, this, EventArgs.Empty);
                 }
                 allowPlay = false;
+                // The preview wait of this drag must not allow the next drag's refresh.
+                StopAllCoroutines();
                 // Preview and hit-area objects are destroyed at once, so nothing is left in the
                 // scene when the next touch starts a new preview.
                 DestroyImmediate(moveObject, true);
@@ -263,8 +265,8 @@ public class SceneController : MonoBehaviour
             // 1600 px screen, a 100 px drag moves the target 2 units, opposite the finger.
             deltaMove = 2f * deltaPositionX * worldWidthOfScreen / screenWidth;
             targetObj.transform.position += new Vector3(-deltaMove, 0, 0);
-            // The clamp also resets y and z to 0.
-            targetObj.transform.position = new Vector3(Mathf.Clamp(targetObj.transform.position.x, worldLeftLimit, worldRightLimit), 0, 0);
+            // The clamp also resets y and z to 0; the widest limits here, narrowed below.
+            targetObj.transform.position = new Vector3(Mathf.Clamp(targetObj.transform.position.x, worldLeftLimit - 1f, worldRightLimit + 1f), 0, 0);
             // On screens narrower than 1.5 aspect the limits are widened by 1 unit each side.
             if (Utility.DeviceAspect < 1.5f)
             {
