@@ -106,6 +106,87 @@ namespace Game.Tests
             Assert.Equal(63, pair[1].Blood);
         }
 
+        [Fact]
+        public void AParabolaShotWithNoTargetFromALeftFacingShooterStillRises()
+        {
+            EnterFight();
+            QuietField();
+            Character archer = Spawn("10201", TeamType.Opponent, 3f);
+            PlayerLoop.RunFrame();
+            Assert.Equal(-1, archer.FacingDirection);
+            ProjectileData arrow = StrategyGameData.Instance.attackDataConfig.projectileDataDictionary["1002"];
+            arrow.pathType = PathType.Parabola_NoTarget;
+            // 30 degrees up, mirrored to the left
+            arrow.degree = 30;
+            Projectile_Wiard.CreateProjectile(arrow, archer, archer.AttackBasePoint, Vector2.zero, null, Vector3.zero, "1002");
+            Projectile_Wiard shot = Object.FindObjectOfType<Projectile_Wiard>();
+            Assert.True(shot.Rigidbody2D.velocity.x < 0);
+            Assert.True(shot.Rigidbody2D.velocity.y > 0);
+        }
+
+        [Fact]
+        public void AOneTargetBoxGivesTheNearestTheHitPartOfItsOwnCollider()
+        {
+            EnterFight();
+            QuietField();
+            Character swordsman = Spawn("101", TeamType.Player, 0f);
+            Character far = Spawn("10101", TeamType.Opponent, 1.5f);
+            Character near = Spawn("10101", TeamType.Opponent, 0.6f);
+            // the far one comes first in the box's results; the box picks the near one, whose collider says Head
+            CharacterHurtBox nearHurtBox = near.GetComponentInChildren<CharacterHurtBox>();
+            nearHurtBox.gameObject.tag = "Head";
+            nearHurtBox.hurtPosition = CharacterPart.Body;
+            PlayerLoop.RunFrame();
+            DamageBox.CreateDamageBox(StrategyGameData.Instance.attackDataConfig.damageBoxDataDictionary["1001"], swordsman, new DamageBoxInfo { AttackId = "1001" });
+            PlayerLoop.RunFrame();
+            Assert.True(near.Blood < near.MaxBlood);
+            Assert.Equal(80, far.Blood);
+            Assert.Equal(CharacterPart.Head, nearHurtBox.hurtPosition);
+        }
+
+        [Fact]
+        public void ASpellBoxHurtsOneWhoComesIntoItWhileAnEarlierTargetStaysInIt()
+        {
+            EnterFight(null, new[] { "10000" });
+            QuietField();
+            Character first = Spawn("10101", TeamType.Opponent, 1f);
+            PlayerLoop.RunSeconds(0.5f);
+            Cast("10000", first);
+            RunUntil(() => first.Blood < first.MaxBlood, 0.1f);
+            // the first still stands in the fire's box as the second comes into it
+            Character second = Spawn("10101", TeamType.Opponent, first.transform.position.x);
+            PlayerLoop.RunSeconds(0.1f);
+            Assert.True(second.Blood < second.MaxBlood);
+        }
+
+        [Fact]
+        public void EachSpellCastSortsItsOwnEffect()
+        {
+            EnterFight(null, new[] { "10000" });
+            QuietField();
+            Resources.Load<GameObject>(ParticleManager.RootPath + "arrow").AddComponent<ParticleSystemRenderer>();
+            StrategyGameData.Instance.attackDataConfig.damageBoxDataDictionary["10000"].effectResourcePath = "arrow";
+            Character enemy = Spawn("10101", TeamType.Opponent, 1f);
+            Cast("10000", enemy);
+            GameObject.Find("arrow(Clone)").name = "first";
+            PlayerLoop.RunSeconds(0.5f);
+
+            // the same pooled box again, with a new effect
+            Cast("10000", enemy);
+            Assert.Equal("Character", GameObject.Find("arrow(Clone)").GetComponent<ParticleSystemRenderer>().sortingLayerName);
+        }
+
+        [Fact]
+        public void ABoxWithNoOwnerStillShowsItsEffect()
+        {
+            EnterFight();
+            QuietField();
+            DamageBoxData fire = StrategyGameData.Instance.attackDataConfig.damageBoxDataDictionary["10000"];
+            fire.effectResourcePath = "arrow";
+            DamageBox.CreateDamageBox(fire, (Character)null, new DamageBoxInfo { AttackId = "10000" });
+            Assert.NotNull(GameObject.Find("arrow(Clone)"));
+        }
+
         static void Cast(string spell, Character target)
         {
             FightSceneManager.Instance.CurrentEnergy = 100;

@@ -37,7 +37,6 @@ namespace ZendaRa.StrategyGameKit
         private string[] hurtPosition;
         public string AttackDataId;
         private bool hasParticle;
-        private bool hasInit;
         public DamageBoxData DamageBoxData
         {
             get { return damageBoxData; }
@@ -55,9 +54,8 @@ namespace ZendaRa.StrategyGameKit
         }
 
         /// <summary>
-        /// Runs once per pooled instance, from the first Init. Renderer arrays and their starting
-        /// sorting orders are captured only here, so later Inits reuse the effect object seen on
-        /// first use.
+        /// Runs from every Init, as each spawn brings its own effect object. Renderer arrays and
+        /// their starting sorting orders are captured here from that spawn's effect object.
         /// </summary>
         public virtual void InitOnlyOnce()
         {
@@ -67,7 +65,7 @@ namespace ZendaRa.StrategyGameKit
             targetCharacterHurBoxArray = new CharacterHurtBox[MAX_HIT];
             hurtPosition = new string[MAX_HIT];
             targetHashSet = new System.Collections.Generic.HashSet<int>();
-            // With no effect object the renderer arrays stay null, and every sorting step below is
+            // With no effect object the renderer arrays are null, and every sorting step below is
             // skipped.
             if (damageBoxInfo.DamageBoxEffectGameObject != null)
             {
@@ -104,6 +102,11 @@ namespace ZendaRa.StrategyGameKit
                         minSortingOrder = spriteRendererInitSortingOrder[i];
                     }
                 }
+            }
+            else
+            {
+                particleSystemRenderer = null;
+                spriteRenderer = null;
             }
         }
 
@@ -157,11 +160,7 @@ namespace ZendaRa.StrategyGameKit
                     break;
             }
 
-            if (!hasInit)
-            {
-                InitOnlyOnce();
-                hasInit = true;
-            }
+            InitOnlyOnce();
 
             // The mask is built from the later checks, which overwrite the earlier ones. ToSelf
             // overrides the teammate-only case, and opponent plus teammate overrides everything.
@@ -368,12 +367,11 @@ namespace ZendaRa.StrategyGameKit
                     }
                      
                     targetHashCode = characterHurtBox.Character.InstanceId;
-                    // This returns instead of continuing. The first already-hit character ends the
-                    // whole frame's processing, and targets gathered so far this frame go
-                    // undamaged.
+                    // A character already hit in this spawn is skipped; the others in this frame's
+                    // results are still checked.
                     if (targetHashSet.Contains(targetHashCode))
                     {
-                        return;
+                        continue;
                     }
                     // The ID is recorded before the team and kind filters, so a character that
                     // fails a filter is not checked again during this spawn.
@@ -459,6 +457,7 @@ namespace ZendaRa.StrategyGameKit
                             // This compacts ties into the front of the same array in place. Safe
                             // because minIndex never passes i.
                             targetCharacterHurBoxArray[minIndex] = targetCharacterHurBoxArray[i];
+                            hurtPosition[minIndex] = hurtPosition[i];
                             minIndex++;
                         }
                     }
@@ -637,8 +636,8 @@ namespace ZendaRa.StrategyGameKit
                                                                                     true);
 			if (damageBoxPrefab != null) 
 			{
-                // With a null character the position is left as the pool gave it, and the later
-                // uses of character.FacingDirection would throw.
+                // With a null character the position is left as the pool gave it, and the effect
+                // faces 1, as in the position overload.
                 if (character != null)
                 {
                     if (damageBoxInfo.ParentProjectile != null)
@@ -682,7 +681,7 @@ namespace ZendaRa.StrategyGameKit
                                 Quaternion.identity,
 							                          tempV + damageBoxPrefab.transform.position, 
 							                          null,
-							                          character.FacingDirection,
+							                          character != null ? character.FacingDirection : 1,
 							                          false,
 							                          damageBoxData.particleDuration);
                         }
@@ -696,7 +695,7 @@ namespace ZendaRa.StrategyGameKit
 							                          Quaternion.identity,
 							                          tempV + damageBoxPrefab.transform.position, 
 							                          null,
-							                          character.FacingDirection,
+							                          character != null ? character.FacingDirection : 1,
 							                          false,
 							                          damageBoxData.particleDuration);
                         }
@@ -713,7 +712,7 @@ namespace ZendaRa.StrategyGameKit
 							                          damageBoxPrefab.transform.rotation,
 							                          tempV + damageBoxPrefab.transform.position, 
 							                          null,
-							                          character.FacingDirection,
+							                          character != null ? character.FacingDirection : 1,
 							                          false,
 							                          damageBoxData.particleDuration);
                         }

@@ -54,7 +54,7 @@ namespace ZendaRa.StrategyGameKit
 
 		public override float Length {
 			get {
-				return minFeetLength;
+				return Mathf.Max (length, minFeetLength);
 			}
 
 			set {

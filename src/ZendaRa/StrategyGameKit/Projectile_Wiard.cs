@@ -255,7 +255,11 @@ namespace ZendaRa.StrategyGameKit
             }
 
             // Dynamic is restored because a groundRemain landing on a previous use may have left
-            // the body Static.
+            // the body Static, with its particles hidden.
+            if (hasSpecialEffect && this.rigidbody2D.bodyType == RigidbodyType2D.Static && this.transform.GetChild(0).childCount > 0)
+            {
+                ShowAllParticle();
+            }
             this.rigidbody2D.bodyType = RigidbodyType2D.Dynamic;
             this.rigidbody2D.mass = 1;
             this.rigidbody2D.gravityScale = this.projectileData.gravityScale;
@@ -465,7 +469,7 @@ namespace ZendaRa.StrategyGameKit
                     duration = recycleDurationForParabola;
                     if (this.character.FacingDirection == -1)
                     {
-                        this.rigidbody2D.velocity = new Vector2(-this.projectileData.speed * Mathf.Cos(this.projectileData.degree * Mathf.PI / 180), -this.projectileData.speed * Mathf.Sin(this.projectileData.degree * Mathf.PI / 180));
+                        this.rigidbody2D.velocity = new Vector2(-this.projectileData.speed * Mathf.Cos(this.projectileData.degree * Mathf.PI / 180), this.projectileData.speed * Mathf.Sin(this.projectileData.degree * Mathf.PI / 180));
                     }
                     else
                     {
@@ -525,14 +529,14 @@ namespace ZendaRa.StrategyGameKit
 
         void HideAllParticle()
         {
-            for (int i = 0; i < this.transform.childCount; i++)
+            for (int i = 0; i < this.transform.GetChild(0).GetChild(0).childCount; i++)
             {
                 this.transform.GetChild(0).GetChild(0).GetChild(i).gameObject.SetActive(false);
             }
         }
         void ShowAllParticle()
         {
-            for (int i = 0; i < this.transform.childCount; i++)
+            for (int i = 0; i < this.transform.GetChild(0).GetChild(0).childCount; i++)
             {
                 this.transform.GetChild(0).GetChild(0).GetChild(i).gameObject.SetActive(true);
             }
@@ -944,7 +948,7 @@ namespace ZendaRa.StrategyGameKit
                 if (character.IsDead)
                 {
                     StopAllCoroutines();
-                    yield return null;
+                    yield break;
                 }
                 // damageBoxInfo is one reused instance, cleared and refilled for each box, so it
                 // must not be kept past CreateDamageBox.
