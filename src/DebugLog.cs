@@ -89,8 +89,8 @@ public class DebugLog : MonoBehaviour
             }
             else
             {
-                // Assumes AttackList holds at least two entries when a second attack id is set.
-                log += "ATK2 Count: " + attack2Num + "  CD:<color=red>" + character.Attacks.AttackList[1].CurrentCD.ToString("F1") + "</color>\n";
+                // A passive attack 1 is not in AttackList, so attack 2 is its last entry.
+                log += "ATK2 Count: " + attack2Num + "  CD:<color=red>" + character.Attacks.AttackList[character.Attacks.AttackList.Count - 1].CurrentCD.ToString("F1") + "</color>\n";
             }
 
         }

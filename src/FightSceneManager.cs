@@ -103,7 +103,7 @@ public class FightSceneManager : MonoBehaviour
         EnemyBase = loader.GenerateBase(TeamType.Opponent, pointConfig.EnemyBasePosition);
         EnemyBase.transform.SetParent(new GameObject("EnemyBaseRoot").transform, true);
 
-        // 主角最后生成，MainPlayer就是主角（我方基地的Id也是"Player"）
+        // 主角最后生成，MainPlayer就是主角
         MainPlayer = loader.GeneratePlayer(pointConfig.MainPlayerPosition);
         // 主角（Warrior）不在GenerateOneUnit按兵种摆放的类型里，位置在这里摆
         MainPlayer.transform.position = pointConfig.MainPlayerPosition;
