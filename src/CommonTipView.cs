@@ -137,9 +137,8 @@ public class CommonTipView : BaseView
     void OnClickConfirm()
     {
         AudioManager.Instance.PlayTone("UI_Click");
-        // With neither flag set, confirm opens the activity view; isEndlessAccounts does not block
-        // this, so both views can be pushed by one click.
-        if (!CommonTipContext.Instance.isWatchAds && !CommonTipContext.Instance.isBuyDiamond)//通过游戏首页宝藏里的男人头跳转，跳转到活动界面
+        // With no flag set, confirm opens the activity view; each flag pushes only its own view.
+        if (!CommonTipContext.Instance.isWatchAds && !CommonTipContext.Instance.isBuyDiamond && !CommonTipContext.Instance.isEndlessAccounts)//通过游戏首页宝藏里的男人头跳转，跳转到活动界面
         {
             Singleton<ContextManager>.Instance.Push(new AcitivityContext());
         }

@@ -364,7 +364,9 @@ public class GuideView_ : MonoBehaviour
                     if (!hightLightButtonGameObj.GetComponentInChildren<Button>().gameObject.HasComponent<GraphicRaycaster>())
                     {
                         Debug.LogError("改游戏物体.");
+                        Destroy(hightLightButtonGameObj.GetComponent<Canvas>());
                         Destroy(gameObject);
+                        return;
                     }
 
                     hightLightButtonGameObj.GetComponentInChildren<Button>().onClick.AddListener(ClickToEnd);
@@ -469,12 +471,27 @@ public class GuideView_ : MonoBehaviour
 
                 myCanvs = hightLightButtonGameObj.GetComponent<Canvas>();
 
+                // A Canvas or raycaster the target already had is kept, with its sorting recorded
+                // so that restoring writes it back; only what is added here is destroyed.
+                originalButtonHaveCanvas = myCanvs;
+
                 if (!myCanvs)
                 {
                     myCanvs = hightLightButtonGameObj.AddComponent<Canvas>();
                 }
+                else
+                {
+                    originalOverrideSort = myCanvs.overrideSorting;
+                    originalNameOfCanva = myCanvs.sortingLayerName;
+                    originalSortOfCanva = myCanvs.sortingOrder;
+                }
 
-                hightLightButtonGameObj.AddComponent<GraphicRaycaster>();
+                originalButtonHasGraphicRaycast = hightLightButtonGameObj.HasComponent<GraphicRaycaster>();
+
+                if (!originalButtonHasGraphicRaycast)
+                {
+                    hightLightButtonGameObj.AddComponent<GraphicRaycaster>();
+                }
                 myCanvs.overrideSorting = true;
                 myCanvs.sortingLayerName = "UI";
                 myCanvs.sortingOrder = 101;
@@ -521,8 +538,8 @@ public class GuideView_ : MonoBehaviour
         }
         else
         {
-            // Restoring writes fixed layers and orders ("Character" or "BackGround") instead of
-            // values saved before lifting.
+            // Restoring a non-UI target writes fixed layers and orders ("Character" or "BackGround")
+            // instead of values saved before lifting.
             if (imageHadBeenChanged)
             {
                 try
@@ -553,9 +570,21 @@ public class GuideView_ : MonoBehaviour
             }
             else
             {
-                Destroy(hightLightButtonGameObj.GetComponent<GraphicRaycaster>());
+                if (!originalButtonHasGraphicRaycast)
+                {
+                    Destroy(hightLightButtonGameObj.GetComponent<GraphicRaycaster>());
+                }
 
-                Destroy(hightLightButtonGameObj.GetComponent<Canvas>());
+                if (originalButtonHaveCanvas)
+                {
+                    hightLightButtonGameObj.GetComponent<Canvas>().sortingLayerName = originalNameOfCanva;
+                    hightLightButtonGameObj.GetComponent<Canvas>().sortingOrder = originalSortOfCanva;
+                    hightLightButtonGameObj.GetComponent<Canvas>().overrideSorting = originalOverrideSort;
+                }
+                else
+                {
+                    Destroy(hightLightButtonGameObj.GetComponent<Canvas>());
+                }
 
                 // The target's Image is set to opaque white whatever its colour was before.
                 hightLightButtonGameObj.GetComponent<Image>().color = new Vector4(1, 1, 1, 1);
@@ -804,9 +833,12 @@ public class GuideView_ : MonoBehaviour
         rootTransform.GetComponent<RectTransform>().anchoredPosition = converstationGameobjectPosition;
 
         //===================================
-        converstationTextGameObj.GetComponent<XJText>().textKey = int.Parse(converstationContext);
+        if (haveAConverstation)
+        {
+            converstationTextGameObj.GetComponent<XJText>().textKey = int.Parse(converstationContext);
 
-        converstationTextGameObj.GetComponent<XJText>().SetValue();
+            converstationTextGameObj.GetComponent<XJText>().SetValue();
+        }
 
         StopCoroutine("stillGet");
     }

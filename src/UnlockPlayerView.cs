@@ -74,11 +74,10 @@ public class UnlockPlayerView : BaseView
             btn_videoUnlock.transform.parent.gameObject.SetActive(true);
         }
 
-        // Reads the buttons themselves, not the parent containers toggled above, so these reflect
-        // only the buttons' own active state.
-        bool diamond = btn_diamondUnlock.gameObject.activeSelf;
-        bool coin = btn_coinUnlock.gameObject.activeSelf;
-        bool ads = btn_videoUnlock.gameObject.activeSelf;
+        // Reads the parent containers toggled above, so these reflect which routes are shown.
+        bool diamond = btn_diamondUnlock.transform.parent.gameObject.activeSelf;
+        bool coin = btn_coinUnlock.transform.parent.gameObject.activeSelf;
+        bool ads = btn_videoUnlock.transform.parent.gameObject.activeSelf;
 
         hlg.spacing = 0;
 

@@ -147,7 +147,8 @@ namespace ZendaRa
         {
             base.OnResume(context);
             // After pause destroyed the previous object, resume calls InitOnce again to look up
-            // children and re-add listeners.
+            // children and re-add listeners, from this dialog's own context, not the newest one.
+            UiCommonViewContext.Instance = (UiCommonViewContext)context;
             InitOnce();
             if (UiCommonViewContext.Instance.describe == string.Empty)
             {

@@ -16,7 +16,7 @@ namespace ZendaRa
         {
             Instance = this;
         }
-        void Destroy()
+        void OnDestroy()
         {
             Instance = null;
         }

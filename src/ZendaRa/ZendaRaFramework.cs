@@ -116,6 +116,7 @@ namespace ZendaRa
                     allowRateusPopup = true;
                 }
             }
+            InitNotificationStatus();
         }
 
         public bool NotificationSwitch

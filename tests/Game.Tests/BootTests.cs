@@ -70,6 +70,19 @@ namespace Game.Tests
             Assert.Equal(0, timer.ContinuePeriods);
         }
 
+        [Fact]
+        public void NotificationSwitchSurvivesARestartOfTheGame()
+        {
+            Engine.Fresh();
+            Play.Host.Start();
+            ZendaRaFramework.Instance.NotificationSwitch = true;
+            PlayerPrefs.Save();
+
+            Engine.Restart();
+            Play.Host.Start();
+            Assert.True(ZendaRaFramework.Instance.NotificationSwitch);
+        }
+
         [Theory]
         [InlineData(200, "{\"status\":true,\"time\":1500000000}", LoadEvenetType.SUCCESS)]
         [InlineData(500, "", LoadEvenetType.SERVER_ERROR)]
