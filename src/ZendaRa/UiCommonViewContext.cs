@@ -5,7 +5,7 @@ namespace ZendaRa
 {
     /// <summary>
     /// Carries the text keys, callbacks and layout for the one- or two-button dialog; the latest
-    /// constructed context is the one the view reads.
+    /// constructed context is the one the view reads, until a resumed dialog points it back at its own.
     /// </summary>
     public class UiCommonViewContext : BaseContext
     {
