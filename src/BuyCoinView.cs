@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Generic.Utils;
-using System.Ext.Generics.Collections;
-using System.Ext.Generics.Object;
 using UnityEngine;
 using UnityEngine.UI;
 using ZendaRa;

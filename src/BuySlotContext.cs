@@ -1,6 +1,3 @@
-using System.Collections.Generic.Utils;
-using System.Ext.Generics.Collections;
-using System.Ext.Generics.Object;
 using UnityEngine;
 using ZendaRa;
 using ZendaRa.StrategyGameKit;

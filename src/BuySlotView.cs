@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using System.Collections.Generic.Utils;
-using System.Ext.Generics.Collections;
-using System.Ext.Generics.Object;
 using UnityEngine;
 using UnityEngine.UI;
 using ZendaRa;
