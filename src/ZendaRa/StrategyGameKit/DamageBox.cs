@@ -71,19 +71,17 @@ namespace ZendaRa.StrategyGameKit
             {
                 particleSystemRenderer = damageBoxInfo.DamageBoxEffectGameObject.GetComponentsInChildren<ParticleSystemRenderer>();
                 particleSystemRendererInitSortingOrder = new int[particleSystemRenderer.Length];
-                int num = 0;
-                ParticleSystemRenderer[] array = particleSystemRenderer;
-                foreach (ParticleSystemRenderer particleSystemRenderer2 in array)
+                int count = 0;
+                foreach (ParticleSystemRenderer each in particleSystemRenderer)
                 {
-                    particleSystemRendererInitSortingOrder[num++] = particleSystemRenderer2.sortingOrder;
+                    particleSystemRendererInitSortingOrder[count++] = each.sortingOrder;
                 }
                 spriteRenderer = damageBoxInfo.DamageBoxEffectGameObject.GetComponentsInChildren<SpriteRenderer>();
                 spriteRendererInitSortingOrder = new int[spriteRenderer.Length];
-                num = 0;
-                SpriteRenderer[] array2 = spriteRenderer;
-                foreach (SpriteRenderer spriteRenderer2 in array2)
+                count = 0;
+                foreach (SpriteRenderer each in spriteRenderer)
                 {
-                    spriteRendererInitSortingOrder[num++] = spriteRenderer2.sortingOrder;
+                    spriteRendererInitSortingOrder[count++] = each.sortingOrder;
                 }
                 // Starts at int.MaxValue so any real order replaces it; with zero renderers it
                 // stays there, but the offset loops then never run.
