@@ -85,7 +85,7 @@ namespace ZendaRa.StrategyGameKit
                 }
                 // Starts at int.MaxValue so any real order replaces it; with zero renderers it
                 // stays there, but the offset loops then never run.
-                minSortingOrder = 2147483647;
+                minSortingOrder = int.MaxValue;
                 for (var i = 0; i < particleSystemRendererInitSortingOrder.Length; i++)
                 {
                     if (particleSystemRendererInitSortingOrder[i] < minSortingOrder)
