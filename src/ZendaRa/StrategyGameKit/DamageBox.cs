@@ -344,7 +344,7 @@ namespace ZendaRa.StrategyGameKit
             // read.
             if (hitCount > 0)
             {
-                int targetHashCode = 0;
+                int targetInstanceId = 0;
                 int hitValidCount = 0;
                 for (int i = 0; i < hitCount; i++)
                 {
@@ -364,16 +364,16 @@ namespace ZendaRa.StrategyGameKit
                         }
                     }
                      
-                    targetHashCode = characterHurtBox.Character.InstanceId;
+                    targetInstanceId = characterHurtBox.Character.InstanceId;
                     // A character already hit in this spawn is skipped; the others in this frame's
                     // results are still checked.
-                    if (targetHashSet.Contains(targetHashCode))
+                    if (targetHashSet.Contains(targetInstanceId))
                     {
                         continue;
                     }
                     // The ID is recorded before the team and kind filters, so a character that
                     // fails a filter is not checked again during this spawn.
-                    targetHashSet.Add(targetHashCode);
+                    targetHashSet.Add(targetInstanceId);
                     // ToSelf lets the owner through without the team and type filters.
                     if ((damageBoxData.attackTeamType & AttackTeamType.ToSelf) != 0 && characterHurtBox.Character == character)
                     {
@@ -430,7 +430,7 @@ namespace ZendaRa.StrategyGameKit
                 // SortingOrder among the ties.
                 if (damageBoxData.attackCountType==AttackCountType.OnlyOne)
                 {
-                    float currentSign = float.MaxValue;
+                    float minDistanceX = float.MaxValue;
                     float currentX = character.transform.position.x;
                     int minIndex = 0;
                     float deltaX = 0.03f;
@@ -440,9 +440,9 @@ namespace ZendaRa.StrategyGameKit
                     for (int i = 0; i < hitValidCount; i++)
                     {
                         float x = Mathf.Abs(currentX - targetCharacterHurBoxArray[i].transform.position.x);
-                        if (currentSign > x)
+                        if (minDistanceX > x)
                         {
-                            currentSign = x;
+                            minDistanceX = x;
                         }
                     }
 
@@ -450,7 +450,7 @@ namespace ZendaRa.StrategyGameKit
                     for (int i = 0; i < hitValidCount; i++)
                     {
                         float x = Mathf.Abs(currentX - targetCharacterHurBoxArray[i].transform.position.x);
-                        if (Mathf.Abs(x - currentSign) < deltaX)
+                        if (Mathf.Abs(x - minDistanceX) < deltaX)
                         {
                             // This compacts ties into the front of the same array in place. Safe
                             // because minIndex never passes i.
@@ -654,7 +654,7 @@ namespace ZendaRa.StrategyGameKit
                     }
                 }
                 //加载特效
-                Vector3 tempV;
+                Vector3 effectOffset;
                 GameObject go = null;
                 DamageBox damageBox = damageBoxPrefab.GetComponent<DamageBox>();
 
@@ -674,10 +674,10 @@ namespace ZendaRa.StrategyGameKit
                         if (damageBoxInfo.Collider2D != null && damageBoxInfo.Collider2D.gameObject.layer ==
                             GROUND_LAYER)
                         {
-                            tempV = new Vector3(damageBoxData.particleOffset.x, damageBoxData.particleOffset.y, 0);
+                            effectOffset = new Vector3(damageBoxData.particleOffset.x, damageBoxData.particleOffset.y, 0);
 							go = ParticleManager.Instance.PlayEffect (ParticleManager.RootPath + damageBoxData.effectResourcePath, 
                                 Quaternion.identity,
-							                          tempV + damageBoxPrefab.transform.position, 
+							                          effectOffset + damageBoxPrefab.transform.position, 
 							                          null,
 							                          character != null ? character.FacingDirection : 1,
 							                          false,
@@ -688,10 +688,10 @@ namespace ZendaRa.StrategyGameKit
                     {
                         if (damageBoxData.particleOffsetType == OffsetType.World)
                         {
-                            tempV = new Vector3(damageBoxData.particleOffset.x, damageBoxData.particleOffset.y, 0);
+                            effectOffset = new Vector3(damageBoxData.particleOffset.x, damageBoxData.particleOffset.y, 0);
 							go = ParticleManager.Instance.PlayEffect (ParticleManager.RootPath + damageBoxData.effectResourcePath, 
 							                          Quaternion.identity,
-							                          tempV + damageBoxPrefab.transform.position, 
+							                          effectOffset + damageBoxPrefab.transform.position, 
 							                          null,
 							                          character != null ? character.FacingDirection : 1,
 							                          false,
@@ -701,14 +701,14 @@ namespace ZendaRa.StrategyGameKit
                         {
                             // Rotates the offset by the box's z angle. Rotation was set to
                             // identity above, so this currently equals the plain offset.
-                            tempV = new Vector3(damageBoxData.particleOffset.x * Mathf.Cos(damageBoxPrefab.transform.rotation.eulerAngles.z * Mathf.PI / 180.0f)
+                            effectOffset = new Vector3(damageBoxData.particleOffset.x * Mathf.Cos(damageBoxPrefab.transform.rotation.eulerAngles.z * Mathf.PI / 180.0f)
                               - damageBoxData.particleOffset.y * Mathf.Sin(damageBoxPrefab.transform.rotation.eulerAngles.z * Mathf.PI / 180.0f),
                               damageBoxData.particleOffset.x * Mathf.Sin(damageBoxPrefab.transform.rotation.eulerAngles.z * Mathf.PI / 180.0f)
                             + damageBoxData.particleOffset.y * Mathf.Cos(damageBoxPrefab.transform.rotation.eulerAngles.z * Mathf.PI / 180.0f),
                               0);
 							go = ParticleManager.Instance.PlayEffect (ParticleManager.RootPath + damageBoxData.effectResourcePath, 
 							                          damageBoxPrefab.transform.rotation,
-							                          tempV + damageBoxPrefab.transform.position, 
+							                          effectOffset + damageBoxPrefab.transform.position, 
 							                          null,
 							                          character != null ? character.FacingDirection : 1,
 							                          false,
@@ -743,7 +743,7 @@ namespace ZendaRa.StrategyGameKit
                      damageBoxData.offset.y,
                   damageBoxData.offset.z);
                 damageBoxPrefab.transform.rotation = Quaternion.identity;
-                Vector3 tempV;
+                Vector3 effectOffset;
                 GameObject go = null;
                 DamageBox damageBox = damageBoxPrefab.GetComponent<DamageBox>();
 
@@ -759,10 +759,10 @@ namespace ZendaRa.StrategyGameKit
                         if (damageBoxInfo.Collider2D != null && damageBoxInfo.Collider2D.gameObject.layer ==
                             GROUND_LAYER)
                         {
-                            tempV = new Vector3(damageBoxData.particleOffset.x, damageBoxData.particleOffset.y, 0);
+                            effectOffset = new Vector3(damageBoxData.particleOffset.x, damageBoxData.particleOffset.y, 0);
 							go = ParticleManager.Instance.PlayEffect (ParticleManager.RootPath + damageBoxData.effectResourcePath, 
 							                          Quaternion.identity,
-							                          tempV + damageBoxPrefab.transform.position, 
+							                          effectOffset + damageBoxPrefab.transform.position, 
 							                          null,
 							                          1,
 							                          false,
@@ -771,10 +771,10 @@ namespace ZendaRa.StrategyGameKit
                     }
                     else
                     {
-                        tempV = new Vector3(damageBoxData.particleOffset.x, damageBoxData.particleOffset.y, 0);
+                        effectOffset = new Vector3(damageBoxData.particleOffset.x, damageBoxData.particleOffset.y, 0);
 						go = ParticleManager.Instance.PlayEffect (ParticleManager.RootPath + damageBoxData.effectResourcePath, 
 						                          Quaternion.identity,
-						                          tempV + damageBoxPrefab.transform.position, 
+						                          effectOffset + damageBoxPrefab.transform.position, 
 						                          null,
 						                          1,
 						                          false,
