@@ -205,13 +205,13 @@ namespace ZendaRa.StrategyGameKit
         protected void DealWithBuffIfExist(DamageInfo info,bool overrideValue = false,float value = 0)
         {
             Buff buff=null;
-            string[] strArrays = info.DamageBox.DamageBoxData.buffId.Split('|');
-            for (int i = 0; i < strArrays.Length; i++)
+            string[] buffIds = info.DamageBox.DamageBoxData.buffId.Split('|');
+            for (int i = 0; i < buffIds.Length; i++)
             {
                 Dictionary<string, BuffData> buffDataDictionary = StrategyGameData.Instance.attackDataConfig.buffDataDictionary;
-                if (buffDataDictionary.ContainsKey(strArrays[i]))
+                if (buffDataDictionary.ContainsKey(buffIds[i]))
                 {
-                    BuffData buffData = buffDataDictionary[strArrays[i]];
+                    BuffData buffData = buffDataDictionary[buffIds[i]];
                     switch (buffData.buffType)
                     {
                         case BuffType.Buff_Freeze:
