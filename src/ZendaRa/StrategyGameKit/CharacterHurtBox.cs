@@ -55,7 +55,7 @@ namespace ZendaRa.StrategyGameKit
 
 			}
 
-            string level = "-1";
+            string skillLevelKey = "-1";
             float realDamageValue;
 		    if (info.DamageBox.Character.IsLeaderPlayer)
 		    {
@@ -66,17 +66,17 @@ namespace ZendaRa.StrategyGameKit
                     {
                         // The skill level key is the attack id plus the next level in two digits:
                         // Level 3 gives id + "04", Level 9 gives id + "10".
-                        level = (info.DamageBox.AttackDataId + "0" + (attackDataDictionary[info.DamageBox.AttackDataId].Level + 1));
+                        skillLevelKey = (info.DamageBox.AttackDataId + "0" + (attackDataDictionary[info.DamageBox.AttackDataId].Level + 1));
                     }
                     else
                     {
-                        level = (info.DamageBox.AttackDataId + (attackDataDictionary[info.DamageBox.AttackDataId].Level + 1));
+                        skillLevelKey = (info.DamageBox.AttackDataId + (attackDataDictionary[info.DamageBox.AttackDataId].Level + 1));
                     }
                     // The defence cut is d/(d+1) with d = DefenceValue * factor1, so it stays
                     // below 1 for d >= 0. For example, d = 1 cuts half, giving a multiplier of 0.5
                     // + factor2.
                     realDamageValue = attackCharacter.AttackValue *
-                                        (1 - character.DefenceValue * factor1 / (character.DefenceValue * factor1 + 1) + factor2)* StrategyGameData.Instance.skillLevelConfig.SkillLevelDataDictionary[level].addValue1 + StrategyGameData.Instance.attackDataConfig.attackDataDictionary[info.DamageBox.AttackDataId].damageAddedValue; 
+                                        (1 - character.DefenceValue * factor1 / (character.DefenceValue * factor1 + 1) + factor2)* StrategyGameData.Instance.skillLevelConfig.SkillLevelDataDictionary[skillLevelKey].addValue1 + StrategyGameData.Instance.attackDataConfig.attackDataDictionary[info.DamageBox.AttackDataId].damageAddedValue; 
                 }
                 else
                 {
@@ -154,13 +154,13 @@ namespace ZendaRa.StrategyGameKit
                 {
                     // An addValue2 of -1 means no override; any other value is passed on to the
                     // buffs. This reuses the level key built above under the same conditions.
-                    if (Mathf.Abs(StrategyGameData.Instance.skillLevelConfig.SkillLevelDataDictionary[level].addValue2 + 1) < 0.0001f)
+                    if (Mathf.Abs(StrategyGameData.Instance.skillLevelConfig.SkillLevelDataDictionary[skillLevelKey].addValue2 + 1) < 0.0001f)
                     {
                         DealWithBuffIfExist(info);
                     }
                     else
                     {
-                        DealWithBuffIfExist(info, true, StrategyGameData.Instance.skillLevelConfig.SkillLevelDataDictionary[level].addValue2);
+                        DealWithBuffIfExist(info, true, StrategyGameData.Instance.skillLevelConfig.SkillLevelDataDictionary[skillLevelKey].addValue2);
                     }                                     
                 }
                 else
