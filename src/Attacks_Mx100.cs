@@ -268,9 +268,8 @@ public class Attacks_Mx100 : Attacks
     {
         if (target != null)
         {
-            Vector3 opPosition = character.transform.position;
             // A character level with the target on x is turned to face left.
-            if (opPosition.x < target.transform.position.x)
+            if (character.transform.position.x < target.transform.position.x)
             {
                 if (character.FacingDirection == -1)
                 {
