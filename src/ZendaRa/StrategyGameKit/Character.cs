@@ -1014,10 +1014,10 @@ namespace ZendaRa.StrategyGameKit
             SetVelocityX(0);
             SetVelocityY(0);
 
-            var collider = gameObject.GetComponentInChildren<CharacterHurtBox>();
-            if (collider != null && collider.GetComponent<Collider2D>() != null)
+            var hurtBox = gameObject.GetComponentInChildren<CharacterHurtBox>();
+            if (hurtBox != null && hurtBox.GetComponent<Collider2D>() != null)
             {
-                collider.GetComponent<Collider2D>().enabled = true;
+                hurtBox.GetComponent<Collider2D>().enabled = true;
             }
         }
 
