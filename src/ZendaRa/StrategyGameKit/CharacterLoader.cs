@@ -457,19 +457,19 @@ namespace ZendaRa.StrategyGameKit
                     case CharacterType.Building:
                     case CharacterType.Base:
                         // Random.Range with ints excludes the max, so this picks ground lanes 0-3.
-                        int n = UnityEngine.Random.Range(0, 4);
+                        int groundLane = UnityEngine.Random.Range(0, 4);
                         if (bornConfig != null)
                             prefab.transform.position = bornConfig.BornPosition;
                         else
-                            prefab.transform.position = new Vector3(groundBornPosition[n].x, groundBornPosition[n].y, 0);
+                            prefab.transform.position = new Vector3(groundBornPosition[groundLane].x, groundBornPosition[groundLane].y, 0);
                         prefab.name = "Player" + characterData.name + " - No." + (totalCount + 1);
                         break;
                     case CharacterType.Sky:
-                        int n1 = UnityEngine.Random.Range(0, 3);
+                        int skyLane = UnityEngine.Random.Range(0, 3);
                         if (bornConfig != null)
                             prefab.transform.position = bornConfig.BornPosition;
                         else
-                            prefab.transform.position = new Vector3(skyBornPosition[n1].x, skyBornPosition[n1].y, 0);
+                            prefab.transform.position = new Vector3(skyBornPosition[skyLane].x, skyBornPosition[skyLane].y, 0);
                         prefab.name = "Player" + characterData.name + " - No." + (totalCount + 1);
                         break;
                     // Magic units without a born config always use the lowest lane of their side.
@@ -491,20 +491,20 @@ namespace ZendaRa.StrategyGameKit
                     case CharacterType.Building:
                     case CharacterType.Base:
                         // Picks enemy ground lanes 4-7 (the max is exclusive).
-                        int n = UnityEngine.Random.Range(4, 8);
+                        int groundLane = UnityEngine.Random.Range(4, 8);
                         if (bornConfig != null)
                             prefab.transform.position = bornConfig.BornPosition;
                         else
-                            prefab.transform.position = new Vector3(groundBornPosition[n].x, groundBornPosition[n].y, 0);
+                            prefab.transform.position = new Vector3(groundBornPosition[groundLane].x, groundBornPosition[groundLane].y, 0);
                         prefab.name = "Enemy" + characterData.name + " - No." + (totalCount + 1);
                         break;
                     case CharacterType.Sky:
                         // Picks enemy sky lanes 3-5.
-                        int n1 = UnityEngine.Random.Range(3, 6);
+                        int skyLane = UnityEngine.Random.Range(3, 6);
                         if (bornConfig != null)
                             prefab.transform.position = bornConfig.BornPosition;
                         else
-                            prefab.transform.position = new Vector3(skyBornPosition[n1].x, skyBornPosition[n1].y, 0);
+                            prefab.transform.position = new Vector3(skyBornPosition[skyLane].x, skyBornPosition[skyLane].y, 0);
                         prefab.name = "Enemy" + characterData.name + " - No." + (totalCount + 1);
                         break;
                     case CharacterType.Magic:
