@@ -670,20 +670,20 @@ namespace ZendaRa.StrategyGameKit
         private void InstallPlayer()
         {
             TeammateContainer.Clear();
-            string[] spString = PlayerPrefsX.GetStringArray(KeyCenter.FightCandidateConfigKey);
+            string[] teammateIds = PlayerPrefsX.GetStringArray(KeyCenter.FightCandidateConfigKey);
 
             // An empty first entry means no teammates were saved, so none are set up.
-            if (spString[0].Equals(string.Empty))
+            if (teammateIds[0].Equals(string.Empty))
             {
                 return;
             }
 
-            for (int i = 0; i < spString.Length; i++)
+            for (int i = 0; i < teammateIds.Length; i++)
             {
                 CharacterUnit characterUnit = new CharacterUnit();
-                characterUnit.Id = spString[i];
+                characterUnit.Id = teammateIds[i];
                 // Each teammate's timer starts at its full cooldown.
-                characterUnit.nextGap = characterDataDictionary[spString[i]].CDTime;
+                characterUnit.nextGap = characterDataDictionary[teammateIds[i]].CDTime;
                 TeammateContainer.Add(characterUnit);
             }
         }
