@@ -50,10 +50,10 @@ public class Projectile_NoDamagePass : ZendaRa.StrategyGameKit.Projectile_Wiard
                 // from bursting on its first frame.
                 if (pos.y < target.BlastUp_baseY && liveTime > 0.2f)
                 {
-                    var anim = projectileData.damageBoxs.Split('|');
+                    var damageBoxIds = projectileData.damageBoxs.Split('|');
                     // The burst runs on the framework instance because this object goes back to
                     // the pool on the next line and would stop its own coroutines.
-                    ZendaRaFramework.Instance.StartCoroutine(LauchDamageBox(anim, AttackDataId,
+                    ZendaRaFramework.Instance.StartCoroutine(LauchDamageBox(damageBoxIds, AttackDataId,
                         groundCollider2D));
                     ResourceManager.Instance.ReturnObjectToPool(gameObject);
                     // Both hash sets are emptied so a pooled projectile starts its next flight
@@ -67,8 +67,8 @@ public class Projectile_NoDamagePass : ZendaRa.StrategyGameKit.Projectile_Wiard
                 var pos = transform.position;
                 if (pos.y < target.transform.position.y && liveTime > 0.2f)
                 {
-                    var anim = projectileData.damageBoxs.Split('|');
-                    ZendaRaFramework.Instance.StartCoroutine(LauchDamageBox(anim, AttackDataId,
+                    var damageBoxIds = projectileData.damageBoxs.Split('|');
+                    ZendaRaFramework.Instance.StartCoroutine(LauchDamageBox(damageBoxIds, AttackDataId,
                         groundCollider2D));
                     ResourceManager.Instance.ReturnObjectToPool(gameObject);
                     targetHashSet.Clear();
@@ -81,8 +81,8 @@ public class Projectile_NoDamagePass : ZendaRa.StrategyGameKit.Projectile_Wiard
             // With no target character, the burst height is the y of the aimed position.
             if(transform.position.y < targetPosition.y && liveTime > 0.2f)
             {
-                var anim = projectileData.damageBoxs.Split('|');
-                ZendaRaFramework.Instance.StartCoroutine(LauchDamageBox(anim, AttackDataId, 
+                var damageBoxIds = projectileData.damageBoxs.Split('|');
+                ZendaRaFramework.Instance.StartCoroutine(LauchDamageBox(damageBoxIds, AttackDataId, 
                     groundCollider2D));
                 ResourceManager.Instance.ReturnObjectToPool(gameObject);
                 targetHashSet.Clear();

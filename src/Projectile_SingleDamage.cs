@@ -192,10 +192,10 @@ public class Projectile_SingleDamage : ZendaRa.StrategyGameKit.Projectile_Wiard
 
     private void LaunchDamageBoxOrProjectile(Collider2D collider)
     {
-        var anim = projectileData.damageBoxs.Split('|');
+        var damageBoxIds = projectileData.damageBoxs.Split('|');
         // The burst coroutine runs on the framework instance so that returning this object to the
         // pool does not cut it off.
-        ZendaRaFramework.Instance.StartCoroutine(LauchDamageBox(anim, AttackDataId, collider));
+        ZendaRaFramework.Instance.StartCoroutine(LauchDamageBox(damageBoxIds, AttackDataId, collider));
         ResourceManager.Instance.ReturnObjectToPool(gameObject);
         targetHashSet.Clear();
         TargetDamagedHashSet.Clear();
