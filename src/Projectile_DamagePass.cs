@@ -93,13 +93,13 @@ public class Projectile_DamagePass : Projectile_Wiard
             return;
         }
 
-        Character t_target = collider.GetCharacter();
-        if (t_target == null)
+        Character hitCharacter = collider.GetCharacter();
+        if (hitCharacter == null)
         {
             return;
         }
 
-        if (t_target.IsDead)
+        if (hitCharacter.IsDead)
         {
             return;
         }
@@ -118,42 +118,42 @@ public class Projectile_DamagePass : Projectile_Wiard
 
         // With ToSelf set, only the firing character itself can be hit.
         if ((projectileData.attackTeamType & AttackTeamType.ToSelf) != 0 &&
-            (t_target != character))
+            (hitCharacter != character))
         {
             return;
         }
         if ((projectileData.attackTeamType & AttackTeamType.ToAllOpponent) == 0 &&
-            (t_target.TeamType != character.TeamType))
+            (hitCharacter.TeamType != character.TeamType))
         {
 
             return;
         }
         if ((projectileData.attackTeamType & AttackTeamType.ToAllTeammate) == 0 &&
-            (t_target.TeamType == character.TeamType))
+            (hitCharacter.TeamType == character.TeamType))
         {
 
             return;
         }
         if ((projectileData.attackTargetType & AttackTargetType.ToGround) == 0 &&
-            (t_target.CharacterData.selfType == CharacterType.Ground))
+            (hitCharacter.CharacterData.selfType == CharacterType.Ground))
         {
 
             return;
         }
         if ((projectileData.attackTargetType & AttackTargetType.ToSky) == 0 &&
-            (t_target.CharacterData.selfType == CharacterType.Sky))
+            (hitCharacter.CharacterData.selfType == CharacterType.Sky))
         {
 
             return;
         }
         if ((projectileData.attackTargetType & AttackTargetType.ToBuilding) == 0 &&
-            (t_target.CharacterData.selfType == CharacterType.Building))
+            (hitCharacter.CharacterData.selfType == CharacterType.Building))
         {
 
             return;
         }
         // The leader player's projectiles never hit a base.
-        if (character.IsLeaderPlayer && t_target.IsBase)
+        if (character.IsLeaderPlayer && hitCharacter.IsBase)
         {
 
             return;

@@ -92,12 +92,12 @@ public class Projectile_NoDamagePass : ZendaRa.StrategyGameKit.Projectile_Wiard
     }
     private void OnTriggerEnter2D(Collider2D collider)
     {
-        var c = collider.GetCharacter();
-        if (c == null)
+        var hitCharacter = collider.GetCharacter();
+        if (hitCharacter == null)
         {
             return;
         }
-        if (c.IsDead)
+        if (hitCharacter.IsDead)
         {
             return;
         }
@@ -112,40 +112,40 @@ public class Projectile_NoDamagePass : ZendaRa.StrategyGameKit.Projectile_Wiard
         targetHashSet.Add(targetId);
         //攻击目标类型
         if ((projectileData.attackTeamType & AttackTeamType.ToSelf) != 0 &&
-            c != character)
+            hitCharacter != character)
         {
             return;
         }
         if ((projectileData.attackTeamType & AttackTeamType.ToAllOpponent) == 0 &&
-            c.TeamType != character.TeamType)
+            hitCharacter.TeamType != character.TeamType)
         {
             return;
         }
         if ((projectileData.attackTeamType & AttackTeamType.ToAllTeammate) == 0 &&
-            c.TeamType == character.TeamType)
+            hitCharacter.TeamType == character.TeamType)
         {
             return;
         }
         //攻击对象类型
         if ((projectileData.attackTargetType & AttackTargetType.ToGround) == 0 &&
-            c.CharacterData.selfType == CharacterType.Ground)
+            hitCharacter.CharacterData.selfType == CharacterType.Ground)
         {
             return;
         }
         if ((projectileData.attackTargetType & AttackTargetType.ToSky) == 0 &&
-            c.CharacterData.selfType == CharacterType.Sky)
+            hitCharacter.CharacterData.selfType == CharacterType.Sky)
         {
             return;
         }
         if ((projectileData.attackTargetType & AttackTargetType.ToBuilding) == 0 &&
-            c.CharacterData.selfType == CharacterType.Building)
+            hitCharacter.CharacterData.selfType == CharacterType.Building)
         {
             return;
         }
         // A projectile fired by the leader player never touches a base.
         if (character.IsLeaderPlayer)
         {
-            if (c.IsBase)
+            if (hitCharacter.IsBase)
             {
                 return;
             }
