@@ -661,12 +661,12 @@ namespace ZendaRa.StrategyGameKit
             {
                 return;
             }
-            int damageId = collider.GetCharacter().InstanceId;
-            if (this.targetHashSet.Contains(damageId))
+            int targetId = collider.GetCharacter().InstanceId;
+            if (this.targetHashSet.Contains(targetId))
             {
                 return;
             }
-            this.targetHashSet.Add(damageId);
+            this.targetHashSet.Add(targetId);
             // With ToSelf set, every character except the shooter is rejected.
             if ((this.projectileData.attackTeamType & AttackTeamType.ToSelf) != 0 && hitCharacter != this.character)
             {
