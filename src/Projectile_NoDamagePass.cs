@@ -45,10 +45,9 @@ public class Projectile_NoDamagePass : ZendaRa.StrategyGameKit.Projectile_Wiard
             // height is taken from BlastUp_baseY instead of its current y.
             if (target.CurrentMovement is BlastUpMovement_Common)
             {
-                var pos = transform.position;
                 // The 0.2 second guard keeps a projectile that spawns below its target's height
                 // from bursting on its first frame.
-                if (pos.y < target.BlastUp_baseY && liveTime > 0.2f)
+                if (transform.position.y < target.BlastUp_baseY && liveTime > 0.2f)
                 {
                     var damageBoxIds = projectileData.damageBoxs.Split('|');
                     // The burst runs on the framework instance because this object goes back to
@@ -64,8 +63,7 @@ public class Projectile_NoDamagePass : ZendaRa.StrategyGameKit.Projectile_Wiard
             }
             else
             {
-                var pos = transform.position;
-                if (pos.y < target.transform.position.y && liveTime > 0.2f)
+                if (transform.position.y < target.transform.position.y && liveTime > 0.2f)
                 {
                     var damageBoxIds = projectileData.damageBoxs.Split('|');
                     ZendaRaFramework.Instance.StartCoroutine(LauchDamageBox(damageBoxIds, AttackDataId,

@@ -557,8 +557,7 @@ namespace ZendaRa.StrategyGameKit
                     // than its current, raised position.
                     if (target.CurrentMovement is BlastUpMovement_Common)
                     {
-                        var currentPos = this.transform.position;
-                        if (currentPos.y < this.target.BlastUp_baseY)
+                        if (this.transform.position.y < this.target.BlastUp_baseY)
                         {
                             if (liveTime > 0.2f)
                             {
@@ -576,9 +575,7 @@ namespace ZendaRa.StrategyGameKit
 
                     else
                     {
-                        var currentPos = this.transform.position;
-                        var targetPos = this.target.transform.position;
-                        if (currentPos.y < targetPos.y)
+                        if (this.transform.position.y < this.target.transform.position.y)
                         {
                             if (liveTime > 0.2f)
                             {
