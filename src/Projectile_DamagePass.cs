@@ -181,8 +181,8 @@ public class Projectile_DamagePass : Projectile_Wiard
         SpriteRenderer[] spriteRenderers = GetComponentsInChildren<SpriteRenderer>();
         spriteRendererConfig = new SpriteRendererConfig[spriteRenderers.Length];
 
-        ParticleSystemRenderer[] particleSystemRenderer = GetComponentsInChildren<ParticleSystemRenderer>();
-        particleSystemRendererConfig = new ParticleSystemRendererConfig[particleSystemRenderer.Length];
+        ParticleSystemRenderer[] particleSystemRenderers = GetComponentsInChildren<ParticleSystemRenderer>();
+        particleSystemRendererConfig = new ParticleSystemRendererConfig[particleSystemRenderers.Length];
 
         for (int i = 0; i < spriteRendererConfig.Length; ++i)
         {
@@ -194,8 +194,8 @@ public class Projectile_DamagePass : Projectile_Wiard
         for (int i = 0; i < particleSystemRendererConfig.Length; ++i)
         {
             particleSystemRendererConfig[i] = new ParticleSystemRendererConfig();
-            particleSystemRendererConfig[i].ParticleSystemRenderer = particleSystemRenderer[i];
-            particleSystemRendererConfig[i].InitSortingOrder = particleSystemRenderer[i].sortingOrder;
+            particleSystemRendererConfig[i].ParticleSystemRenderer = particleSystemRenderers[i];
+            particleSystemRendererConfig[i].InitSortingOrder = particleSystemRenderers[i].sortingOrder;
         }
 
     }
