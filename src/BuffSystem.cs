@@ -60,8 +60,8 @@ public class BuffSystem : MonoBehaviour
 		}
 		// Effect faces 1 when the sufferer is right of the causer, otherwise -1, including when
 		// both share the same x.
-		float direct = sufferer.transform.position.x > causer.transform.position.x ? 1 : -1;
-          ParticleManager.Instance.PlayEffect(ParticleManager.RootPath + buffInfo.BuffData.effectResourcePath, sufferer.transform.rotation, sufferer.transform.position, sufferer.transform, (int)direct, false);
+		int direction = sufferer.transform.position.x > causer.transform.position.x ? 1 : -1;
+          ParticleManager.Instance.PlayEffect(ParticleManager.RootPath + buffInfo.BuffData.effectResourcePath, sufferer.transform.rotation, sufferer.transform.position, sufferer.transform, direction, false);
 	}
 
 	/// <summary>
