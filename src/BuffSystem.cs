@@ -45,17 +45,17 @@ public class BuffSystem : MonoBehaviour
 		Buff buff;
 		// Buff types are resolved by name, so the enum name must match a Buff class name with no
 		// namespace prefix.
-		Type BType = Type.GetType(buffInfo.BuffData.buffType.ToString());
-		if (BType == null)
+		Type buffComponentType = Type.GetType(buffInfo.BuffData.buffType.ToString());
+		if (buffComponentType == null)
 		{
 			Debug.LogWarning("没有找到此名称Buff文件,确保Buff脚本名和枚举名一致 -- " + buffInfo.BuffData.buffType.ToString());
 			return;
 		}
 		// Only one buff of a type per object: if one is present no new one is added and its timer
 		// is not restarted, though the effect below still plays.
-		if (sufferer.gameObject.GetComponent(BType) == null)
+		if (sufferer.gameObject.GetComponent(buffComponentType) == null)
 		{
-			buff = sufferer.gameObject.AddComponent(BType) as Buff;
+			buff = sufferer.gameObject.AddComponent(buffComponentType) as Buff;
 			buff.Init(buffInfo, causer, sufferer);
 		}
 		// Effect faces 1 when the sufferer is right of the causer, otherwise -1, including when
@@ -77,8 +77,8 @@ public class BuffSystem : MonoBehaviour
 			return;
 		}
 
-		Type BType = Type.GetType(buffType.ToString());
-		var buffComponents = sufferer.gameObject.GetComponents(BType);
+		Type buffComponentType = Type.GetType(buffType.ToString());
+		var buffComponents = sufferer.gameObject.GetComponents(buffComponentType);
 		// Refuses to guess when several buffs of the type exist; nothing is removed in that case.
 		if (buffComponents.Length > 1)
 		{
