@@ -99,8 +99,7 @@ namespace ZendaRa.StrategyGameKit
 
         protected void AnimationStateChanged(object sender, AnimationEventArgs args)
         {
-            var anim = args.State;
-            var name = anim.ToString();
+            var name = args.State.ToString();
 
             // Speed and loop are set before AnimationName because assigning the name starts the
             // animation with the current loop value.
