@@ -70,13 +70,12 @@ namespace ZendaRa.StrategyGameKit
 			if (this.Disabled)
 				return EmptyRaycastHit;
 
-			Vector3 location = (Vector3)WorldPosition;
+			Vector3 location = WorldPosition;
 			// The direction is turned by the transform's rotation. The ray reaches Length plus
 			// LookAhead, e.g. 0.33 + 0.1 = 0.43 units.
-			Vector3 dir = Transform.rotation * (Vector3)GetDirection ();
+			Vector3 dir = Transform.rotation * GetDirection ();
 			float dist = (this.Length + this.LookAhead);
-			RaycastHit2D hit2d = Physics2D.Raycast ((Vector2)location, (Vector2)dir, dist, LayerMask);
-			return hit2d;
+			return Physics2D.Raycast (location, dir, dist, LayerMask);
 		}
 
 
