@@ -344,7 +344,7 @@ public class HomeSceneMainMenuView : BaseView
 			return;
 		}
 
-		if (GuideView_.Instance != null)
+		if (GuideView.Instance != null)
 		{
 			return;
 		}

@@ -92,7 +92,7 @@ namespace ZendaRa
                 return;
             }
             GameObject go = Instantiate(Resources.Load<GameObject>(GUIDE_VIEW_PATH));
-            go.GetComponent<GuideView_>().guideData = pendingGuide;
+            go.GetComponent<GuideView>().guideData = pendingGuide;
             pendingGuide = null;
         }
     }

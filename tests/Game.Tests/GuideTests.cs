@@ -9,7 +9,7 @@ namespace Game.Tests
     {
         static Transform Guide
         {
-            get { return GuideView_.Instance == null ? null : GuideView_.Instance.transform; }
+            get { return GuideView.Instance == null ? null : GuideView.Instance.transform; }
         }
 
         [Fact]
@@ -42,11 +42,11 @@ namespace Game.Tests
             FightTests.StartStage("1003");
             FightTests.WinStage();
             Play.Host.Settle();
-            Assert.Equal("17006", GuideView_.Instance.guideData.ID);
+            Assert.Equal("17006", GuideView.Instance.guideData.ID);
             Assert.False(Play.Host.Click("WinView/WinViewBG/ButtonQuit"));
 
             Assert.True(Play.Host.Click("GuideView(Clone)/TransparentButton(Clone)"));
-            Assert.Equal("17001", GuideView_.Instance.guideData.ID);
+            Assert.Equal("17001", GuideView.Instance.guideData.ID);
             Assert.True(Play.Host.Click("WinView/WinViewBG/ButtonQuit"));
             Assert.Null(Guide);
 
@@ -64,7 +64,7 @@ namespace Game.Tests
 
             ContextManager.Instance.Push(new TheBasicInformationContext());
             Play.Host.Settle();
-            Assert.Equal("20002", GuideView_.Instance.guideData.ID);
+            Assert.Equal("20002", GuideView.Instance.guideData.ID);
             Assert.True(Play.Host.Click("GuideView(Clone)/TransparentButton(Clone)"));
             Assert.Null(Guide);
             Assert.Equal(1, PlayerPrefs.GetInt("firstGuide"));

@@ -10,12 +10,12 @@ using ZendaRa.StrategyGameKit;
 /// <summary>
 /// 引导状态类
 /// </summary>
-public class GuideView_ : MonoBehaviour
+public class GuideView : MonoBehaviour
 {
     private SkeletonAnimation converstationSkeketon;
 
     public GameObject elfGameObj;
-    public static GuideView_ Instance;
+    public static GuideView Instance;
 
     /// <summary>
     /// 覆盖主界面的透明按钮
