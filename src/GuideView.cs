@@ -814,14 +814,14 @@ public class GuideView : MonoBehaviour
         //======================================================
 
 
-        Vector3 facucxussIt = new Vector3(0, 180, 0);
-        Vector3 stupidDS = new Vector3(0, 0, 0);
+        Vector3 flippedAngles = new Vector3(0, 180, 0);
+        Vector3 normalAngles = new Vector3(0, 0, 0);
 
         Transform rootTransform = ConverstationRootGameObj.GetComponent<Transform>();
         Transform imageTransform = converstationImageGameObj.GetComponent<Transform>();
         Transform buttonTransform = hightLightButtonGameObj.GetComponent<Transform>();
 
-        imageTransform.eulerAngles = converstationRotate > 0 ? stupidDS : facucxussIt;
+        imageTransform.eulerAngles = converstationRotate > 0 ? normalAngles : flippedAngles;
 
         rootTransform.position = buttonTransform.position;
 
