@@ -13,23 +13,23 @@ public class ScreenAdaptation : MonoBehaviour
 
     private void Start()
     {
-        float num = 1370f;
-        float num2 = 768f;
-        float num3 = 0f;
-        float num4 = 0f;
-        float num5 = 0f;
-        num3 = (float)Screen.width;
-        num4 = (float)Screen.height;
-        float num6 = num / num2;
-        float num7 = num3 / num4;
+        float referenceWidth = 1370f;
+        float referenceHeight = 768f;
+        float screenWidth = 0f;
+        float screenHeight = 0f;
+        float narrowFactor = 0f;
+        screenWidth = Screen.width;
+        screenHeight = Screen.height;
+        float referenceAspect = referenceWidth / referenceHeight;
+        float screenAspect = screenWidth / screenHeight;
         // Screens narrower than the reference ratio (about 1.78) match width so nothing is cropped
         // sideways; wider or equal ones match height.
-        if (num7 < num6)
+        if (screenAspect < referenceAspect)
         {
-            num5 = num6 / num7;
+            narrowFactor = referenceAspect / screenAspect;
         }
         CanvasScaler component = base.transform.GetComponent<CanvasScaler>();
-        if (num5 == 0f)
+        if (narrowFactor == 0f)
         {
             component.matchWidthOrHeight = 1f;
         }
