@@ -60,19 +60,19 @@ public class BgModelMove : MonoBehaviour
         for (int i = 0; i < this.bgModelList.Count; i++)
         {
             // Initial x is i * 3.5 + 0.6, e.g. 0.6, 4.1, ... 21.6 for the seven models.
-            this.bgModelList[i].transform.position = new Vector3((float)i * this.itemHorizontalSpace + this.itemHorizontalSpaceOffset, 0f, 3.6f);
+            this.bgModelList[i].transform.position = new Vector3(i * this.itemHorizontalSpace + this.itemHorizontalSpaceOffset, 0f, 3.6f);
         }
         // With 7 models the bounds are -12.25 and 12.25, as far apart as the seven spacings of the
         // cycle, so a wrapped model lands inside them; C# integer division makes 7 / 2 give 3.
         if (this.bgModelList.Count % 2 == 0)
         {
-            this.minShift = (float)(-this.bgModelList.Count / 2) * this.itemHorizontalSpace;
-            this.maxShift = (float)(this.bgModelList.Count / 2 - 1) * this.itemHorizontalSpace;
+            this.minShift = (-this.bgModelList.Count / 2) * this.itemHorizontalSpace;
+            this.maxShift = (this.bgModelList.Count / 2 - 1) * this.itemHorizontalSpace;
         }
         else
         {
-            this.minShift = (float)(-this.bgModelList.Count / 2) * this.itemHorizontalSpace - this.itemHorizontalSpace / 2f;
-            this.maxShift = (float)(this.bgModelList.Count / 2) * this.itemHorizontalSpace + this.itemHorizontalSpace / 2f;
+            this.minShift = (-this.bgModelList.Count / 2) * this.itemHorizontalSpace - this.itemHorizontalSpace / 2f;
+            this.maxShift = (this.bgModelList.Count / 2) * this.itemHorizontalSpace + this.itemHorizontalSpace / 2f;
         }
     }
 
@@ -84,44 +84,44 @@ public class BgModelMove : MonoBehaviour
             // which relies on list order matching the spatial order.
             if (this.bgModelList[i].transform.position.x < this.minShift)
             {
-                int num;
+                int neighbourIndex;
                 if (i == 0)
                 {
-                    num = this.bgModelList.Count - 1;
+                    neighbourIndex = this.bgModelList.Count - 1;
                 }
                 else
                 {
-                    num = i - 1;
+                    neighbourIndex = i - 1;
                 }
-                this.bgModelList[i].transform.position = new Vector3(this.bgModelList[num].transform.position.x + this.itemHorizontalSpace, this.bgModelList[i].transform.position.y, this.bgModelList[i].transform.position.z);
+                this.bgModelList[i].transform.position = new Vector3(this.bgModelList[neighbourIndex].transform.position.x + this.itemHorizontalSpace, this.bgModelList[i].transform.position.y, this.bgModelList[i].transform.position.z);
             }
             else
             {
                 if (this.bgModelList[i].transform.position.x > this.maxShift)
                 {
-                    int num;
+                    int neighbourIndex;
                     if (i == this.bgModelList.Count - 1)
                     {
-                        num = 0;
+                        neighbourIndex = 0;
                     }
                     else
                     {
-                        num = i + 1;
+                        neighbourIndex = i + 1;
                     }
                     // Mirror of the left case: the model goes one spacing left of its next
                     // neighbour.
-                    this.bgModelList[i].transform.position = new Vector3(this.bgModelList[num].transform.position.x - this.itemHorizontalSpace, this.bgModelList[i].transform.position.y, this.bgModelList[i].transform.position.z);
+                    this.bgModelList[i].transform.position = new Vector3(this.bgModelList[neighbourIndex].transform.position.x - this.itemHorizontalSpace, this.bgModelList[i].transform.position.y, this.bgModelList[i].transform.position.z);
                 }
             }
         }
         for (int j = 0; j < this.bgModelList.Count; j++)
         {
-            float num2 = Mathf.Abs(this.bgModelList[j].transform.position.x);
-            if (num2 < this.maxScaleDistance)
+            float distance = Mathf.Abs(this.bgModelList[j].transform.position.x);
+            if (distance < this.maxScaleDistance)
             {
                 // Height falls linearly from 1 at x = 0 to 0 at distance 15, e.g. x = 7.5 gives
                 // 0.5.
-                float y = Mathf.Clamp(1f - num2 / this.maxScaleDistance, 0f, 1f);
+                float y = Mathf.Clamp(1f - distance / this.maxScaleDistance, 0f, 1f);
                 this.bgModelList[j].transform.localPosition = new Vector3(this.bgModelList[j].transform.localPosition.x, y, 3.6f);
             }
         }
