@@ -18,12 +18,12 @@ namespace ZendaRa
         {
             if (!PlayerPrefs.HasKey(key))
             {
-                int[] array = new int[defaultSize];
+                int[] defaultArray = new int[defaultSize];
                 for (int i = 0; i < defaultSize; i++)
                 {
-                    array[i] = defaultValue;
+                    defaultArray[i] = defaultValue;
                 }
-                return array;
+                return defaultArray;
             }
             string value = PlayerPrefs.GetString(key, "");
             return value.Length == 0 ? new int[0] : System.Array.ConvertAll(value.Split('|'), int.Parse);
