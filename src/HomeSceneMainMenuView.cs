@@ -118,8 +118,8 @@ public class HomeSceneMainMenuView : BaseView
 		originalWeaponId = currentWeaponId;
 		originalEquipId = currentEquipId;
 
-		GameObject j = GameObject.Find("bg(Clone)");
-		imgBgDefenseShow = j.transform.Find("ground/ta").GetComponent<SpriteRenderer>();
+		GameObject bg = GameObject.Find("bg(Clone)");
+		imgBgDefenseShow = bg.transform.Find("ground/ta").GetComponent<SpriteRenderer>();
 		Tower = imgBgDefenseShow;
 		UpdateDefenseShow(StrategyGameData.Instance.weaponConfig.weaponDataDictionary[currentWeaponId].WeaponSpriteName);
 		playerEquipSpriteArray = WiardGameData.Instance.UISpriteArray.playerEquipSprites;
@@ -283,7 +283,7 @@ public class HomeSceneMainMenuView : BaseView
 
 		if (originalEquipId != currentEquipId)
 		{
-			int num = int.Parse(currentEquipId.Substring(currentEquipId.Length - 1));
+			int equipIdLastDigit = int.Parse(currentEquipId.Substring(currentEquipId.Length - 1));
 			string SpriteName = StrategyGameData.Instance.weaponConfig.weaponDataDictionary[currentEquipId].WeaponSpriteName;
 			for (int j = 0; j < playerEquipSpriteArray.Length; j++)
 			{
