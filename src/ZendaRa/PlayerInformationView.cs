@@ -483,9 +483,7 @@ namespace ZendaRa
 				}
 
 				// Truncates rather than rounds, so 119.6 shows as 119 until the snap.
-				int temp = (int)this.currentAttackValue;
-
-				this.attackText.text = temp + "";
+				this.attackText.text = (int)this.currentAttackValue + "";
 
 				// Energy moves faster than attack, at 20% of the remaining gap per frame.
 				this.currentMpValue = Mathf.Lerp(this.currentMpValue, this.nextMpValue, 0.2f);
@@ -499,8 +497,7 @@ namespace ZendaRa
 
 				// isUpgradeWeapon is never cleared. After the snap the text keeps being rewritten
 				// with the same value every frame.
-				int temp1 = (int)this.currentMpValue;
-				this.mpText.text = temp1 + "";
+				this.mpText.text = (int)this.currentMpValue + "";
 			}
 			#endregion
 
@@ -515,8 +512,7 @@ namespace ZendaRa
 					this.currentHpValue = this.nextHpValue;
 				}
 
-				int temp = (int)this.currentHpValue;
-				this.hpText.text = temp + "";
+				this.hpText.text = (int)this.currentHpValue + "";
 			}
 		}
 		#endregion
