@@ -577,9 +577,9 @@ namespace ZendaRa
 				// The level number comes from the id's last two characters plus one. For example,
 				// an id ending in "04" shows level 5. Every id must end in two digits, or
 				// int.Parse throws.
-				int temp1 = int.Parse(currentWeaponId.Substring(this.currentWeaponId.Length - 2)) + 1;
+				int currentLevel = int.Parse(currentWeaponId.Substring(this.currentWeaponId.Length - 2)) + 1;
 
-				this.currentWeaponLevel.text = "等级." + temp1;
+				this.currentWeaponLevel.text = "等级." + currentLevel;
 
 				this.currentWeaponIcon.SetNativeSize();
 
@@ -640,16 +640,16 @@ namespace ZendaRa
 			}
 			else
 			{
-				int temp1 = int.Parse(currentWeaponId.Substring(this.currentWeaponId.Length - 2)) + 1;
+				int currentLevel = int.Parse(currentWeaponId.Substring(this.currentWeaponId.Length - 2)) + 1;
 
 				// The next level's number is taken from its own id suffix, not from the current
 				// level plus one, so gaps in id numbering show as they are.
-				int temp2 = int.Parse(this.weaponDataDictionary[currentWeaponId].NextLevelId.Substring(this.weaponDataDictionary[this.currentWeaponId]
+				int nextLevel = int.Parse(this.weaponDataDictionary[currentWeaponId].NextLevelId.Substring(this.weaponDataDictionary[this.currentWeaponId]
 				.NextLevelId.Length - 2)) + 1;
 
-				this.currentWeaponLevel.text = "等级." + temp1;
+				this.currentWeaponLevel.text = "等级." + currentLevel;
 
-				this.nextWeaponLevel.text = "等级." + temp2;
+				this.nextWeaponLevel.text = "等级." + nextLevel;
 
 				this.describeWeaponText.text = LTLocalization.GetText(this.weaponDataDictionary[currentWeaponId].DescribeId);
 
@@ -795,9 +795,9 @@ namespace ZendaRa
 				this.fullLevelBeforeEquipObj.transform.localPosition = new Vector3(279, this.fullLevelBeforeEquipObj.transform.localPosition.y,
 					this.fullLevelBeforeEquipObj.transform.localPosition.z);
 
-				int temp1 = int.Parse(currentEquipId.Substring(this.currentEquipId.Length - 2)) + 1;
+				int currentLevel = int.Parse(currentEquipId.Substring(this.currentEquipId.Length - 2)) + 1;
 
-				this.currentEquipLevel.text = "等级." + temp1;
+				this.currentEquipLevel.text = "等级." + currentLevel;
 
 				// 装备图片
 				string currentEquipSpriteName = this.weaponDataDictionary[this.currentEquipId].WeaponSpriteName;
@@ -856,14 +856,14 @@ namespace ZendaRa
 			}
 			else
 			{
-				int temp1 = int.Parse(currentEquipId.Substring(this.currentEquipId.Length - 2)) + 1;
+				int currentLevel = int.Parse(currentEquipId.Substring(this.currentEquipId.Length - 2)) + 1;
 
-				int temp2 = int.Parse(this.weaponDataDictionary[currentEquipId].NextLevelId.Substring(this.weaponDataDictionary[this.currentEquipId]
+				int nextLevel = int.Parse(this.weaponDataDictionary[currentEquipId].NextLevelId.Substring(this.weaponDataDictionary[this.currentEquipId]
 				.NextLevelId.Length - 2)) + 1;
 
-				this.currentEquipLevel.text = "等级." + temp1;
+				this.currentEquipLevel.text = "等级." + currentLevel;
 
-				this.nextEquipLevel.text = "等级." + temp2;
+				this.nextEquipLevel.text = "等级." + nextLevel;
 
 				this.describeEquipText.text = LTLocalization.GetText(this.weaponDataDictionary[currentEquipId].DescribeId);
 
