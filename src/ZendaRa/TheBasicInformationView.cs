@@ -652,8 +652,7 @@ namespace ZendaRa
         }
         AttackData GetAttackData()
         {
-            int i = currentSkillIndex;
-            return attackDataList[i];
+            return attackDataList[currentSkillIndex];
         }
         /// <summary>
         /// currentOrNext true gives the current level entry (Level + 1), false gives the next one

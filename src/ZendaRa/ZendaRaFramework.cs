@@ -182,8 +182,7 @@ namespace ZendaRa
             //加载配置，游戏核心各种类型的数据
             foreach (string assetPath in gameDataToLoad)
             {
-                string tempPath = assetPath;
-                ResourceRequest request = Resources.LoadAsync( tempPath );
+                ResourceRequest request = Resources.LoadAsync( assetPath );
                 yield return request;
                 ( request.asset as XJScriptableObject ).Init( );
             }
