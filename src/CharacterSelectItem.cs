@@ -136,7 +136,7 @@ public class CharacterSelectItem : MonoBehaviour
                 levelText.gameObject.SetActive(true);
                 // Throws if characterId is not a key in the character table, so Player slots must
                 // not reach this branch.
-                int currentLevel = (int)ZendaRa.StrategyGameKit.StrategyGameData.Instance.characterDataConfig.characterDataDictionary[characterId].Level + 1;
+                int currentLevel = ZendaRa.StrategyGameKit.StrategyGameData.Instance.characterDataConfig.characterDataDictionary[characterId].Level + 1;
                 levelText.text = "等级:" + currentLevel;    
             }
 
@@ -388,7 +388,7 @@ public class CharacterSelectItem : MonoBehaviour
         //将等级文本打开
         levelText.gameObject.SetActive(true);
         //文字变化
-        AddPlayerLevel((int)ZendaRa.StrategyGameKit.StrategyGameData.Instance.characterDataConfig.characterDataDictionary[characterId].Level);
+        AddPlayerLevel(ZendaRa.StrategyGameKit.StrategyGameData.Instance.characterDataConfig.characterDataDictionary[characterId].Level);
         // Tells listeners that an unlock happened so red-dot markers can refresh.
         ZendaRa.Singleton<ZendaRa.XJEventManager>.Instance.PostNotification(ZendaRa.XJEventType.UNLOCK_REDPOINT, this, System.EventArgs.Empty);
     }

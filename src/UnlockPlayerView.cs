@@ -207,7 +207,7 @@ public class UnlockPlayerView : BaseView
             obj.transform.Find("Tombstone").gameObject.SetActive(false);
         }
 
-        GameObject character = Instantiate(obj, stage, false) as GameObject;
+        GameObject character = Instantiate(obj, stage, false);
         // Removes gameplay and AI components so the preview only shows animation and does not act
         // in the scene.
         Destroy(character.GetComponent<BlastUpMovement_Common>());

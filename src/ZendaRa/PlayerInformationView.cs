@@ -750,7 +750,7 @@ namespace ZendaRa
 		{
 			GameObject go = Resources.Load("View/HomeScene/PlayerInfoText") as GameObject;
 
-			GameObject attackobj = GameObject.Instantiate(go) as GameObject;
+			GameObject attackobj = GameObject.Instantiate(go);
 
 			// The label is parented under the stat text, so it moves with it and takes its local
 			// space. The scale is reset because instantiation outside the canvas leaves world
@@ -767,7 +767,7 @@ namespace ZendaRa
 
 			attackobj.transform.DOLocalMoveY(attackobj.transform.localPosition.y + 20, 1).OnComplete(() => { Destroy(attackobj); });
 
-			GameObject mpobj = GameObject.Instantiate(go) as GameObject;
+			GameObject mpobj = GameObject.Instantiate(go);
 
 			mpobj.transform.SetParent(this.mpText.transform);
 
@@ -970,7 +970,7 @@ namespace ZendaRa
 		{
 			GameObject go = Resources.Load("View/HomeScene/PlayerInfoText") as GameObject;
 
-			GameObject hpobj = GameObject.Instantiate(go) as GameObject;
+			GameObject hpobj = GameObject.Instantiate(go);
 
 			hpobj.transform.SetParent(this.hpText.transform);
 
@@ -1004,7 +1004,7 @@ namespace ZendaRa
 			spriteName;
 
 			// 生成
-			obj = GameObject.Instantiate(assetPlayer) as GameObject;
+			obj = GameObject.Instantiate(assetPlayer);
 
 			// 父类
 			obj.transform.SetParent(transform);
