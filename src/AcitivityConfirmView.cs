@@ -49,7 +49,7 @@ public class AcitivityConfirmView : BaseView
         Instance = null;
     }    
 
-    private void InitChooseViewOnce()
+    private void InitAcitivityConfirmViewOnce()
     {
         describeText = transform.Find("bg/Text").GetComponent<Text>();
         describe1Text = transform.Find("bg/Text (1)").GetComponent<Text>();
@@ -78,7 +78,7 @@ public class AcitivityConfirmView : BaseView
 
     public override void InitOnce()
     {
-        InitChooseViewOnce();
+        InitAcitivityConfirmViewOnce();
         Register();
     }
 

@@ -11,7 +11,7 @@ public class CongratulationView : BaseView
 
     private Image goldImg;
 
-    private void InitChooseViewOnce()
+    private void InitCongratulationViewOnce()
     {
         buttonReturn = transform.Find("bg/Button_close").GetComponent<Button>();
         describeText = transform.Find("bg/gold/Image/Text").GetComponent<Text>();
@@ -29,7 +29,7 @@ public class CongratulationView : BaseView
 
     public override void InitOnce()
     {
-        InitChooseViewOnce();
+        InitCongratulationViewOnce();
         Register();
     }
 
