@@ -10,7 +10,7 @@ public class CommonTipView : BaseView
     /// <summary>
     /// 提示的文本
     /// </summary>
-    UnityEngine.UI.Text textKey;
+    UnityEngine.UI.Text describeText;
 
     /// <summary>
     /// 取消按钮的文本
@@ -45,7 +45,7 @@ public class CommonTipView : BaseView
     {
         base.InitOnce();
 
-        textKey = transform.Find("bg/bg/decribe").GetComponent<UnityEngine.UI.Text>();
+        describeText = transform.Find("bg/bg/decribe").GetComponent<UnityEngine.UI.Text>();
         cancelBtn = transform.Find("bg/Button_cancel").GetComponent<UnityEngine.UI.Button>();
         confirmBtn = transform.Find("bg/Button_confirm").GetComponent<UnityEngine.UI.Button>();
         cancelText = transform.Find("bg/Button_cancel/Text (1)").GetComponent<UnityEngine.UI.Text>();
@@ -78,7 +78,7 @@ public class CommonTipView : BaseView
             confirmBtn.gameObject.SetActive(true);
             watchAdsBtn.gameObject.SetActive(false);
         }
-        textKey.text = LTLocalization.GetText(CommonTipContext.Instance.textKey);
+        describeText.text = LTLocalization.GetText(CommonTipContext.Instance.textKey);
     }
 
     /// <summary>
