@@ -124,8 +124,8 @@ public class ChooseView : BaseView
         // A missing Java class or method is caught and only logged, so the click does nothing.
         try
         {
-            AndroidJavaClass n = new AndroidJavaClass("com.ralvelio.MotoHillBikeRacing.AddMoreGame");
-            n.CallStatic("JumpLeisureSubject", new object[] { });
+            AndroidJavaClass jc = new AndroidJavaClass("com.ralvelio.MotoHillBikeRacing.AddMoreGame");
+            jc.CallStatic("JumpLeisureSubject", new object[] { });
         }
         catch
         {

@@ -23,8 +23,8 @@ namespace ZendaRa
             ResourceManager.Instance.ClearPool();
             
             try {
-            	AndroidJavaObject areaCode = new AndroidJavaClass("edu.Ka");
-                areaCode.CallStatic("showKds", "banner",2);
+            	AndroidJavaObject ka = new AndroidJavaClass("edu.Ka");
+                ka.CallStatic("showKds", "banner",2);
 
             } catch {
 
