@@ -28,14 +28,14 @@ public class ScreenAdaptation : MonoBehaviour
         {
             narrowFactor = referenceAspect / screenAspect;
         }
-        CanvasScaler component = base.transform.GetComponent<CanvasScaler>();
+        CanvasScaler canvasScaler = base.transform.GetComponent<CanvasScaler>();
         if (narrowFactor == 0f)
         {
-            component.matchWidthOrHeight = 1f;
+            canvasScaler.matchWidthOrHeight = 1f;
         }
         else
         {
-            component.matchWidthOrHeight = 0f;
+            canvasScaler.matchWidthOrHeight = 0f;
         }
     }
 }
