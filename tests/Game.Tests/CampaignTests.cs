@@ -7,7 +7,7 @@ using static Game.Tests.HomeTests;
 
 namespace Game.Tests
 {
-    /// <summary>Mode choice, campaign map, stage info, team setup, tower and skills (J11-J14, J17, J18).</summary>
+    /// <summary>Mode choice, campaign map, stage info, team setup, tower and skills.</summary>
     public class CampaignTests
     {
         static StrategyGameData Data

@@ -10,7 +10,7 @@ using static Game.Tests.HomeTests;
 
 namespace Game.Tests
 {
-    /// <summary>Pause, endless mode with its drops and high score, health bars and floating numbers, debug aids (J29, J32, J37, J38).</summary>
+    /// <summary>Pause, endless mode with its drops and high score, health bars and floating numbers, debug aids.</summary>
     public class EndlessTests
     {
         static string Label(string path)

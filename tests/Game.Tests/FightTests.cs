@@ -10,7 +10,7 @@ using static Game.Tests.HomeTests;
 
 namespace Game.Tests
 {
-    /// <summary>The fight: stage start, units, hits, the battle HUD, win and lose (J26, J27, J30, J31, J33-J35).</summary>
+    /// <summary>The fight: stage start, units, hits, the battle HUD, win and lose.</summary>
     public class FightTests
     {
         internal static StrategyGameData Data

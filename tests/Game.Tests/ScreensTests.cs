@@ -8,7 +8,7 @@ using static Game.Tests.HomeTests;
 
 namespace Game.Tests
 {
-    /// <summary>The home scene's screens (J3-J9, J15, J19, J22-J24), driven through their own buttons.</summary>
+    /// <summary>The home scene's screens, driven through their own buttons.</summary>
     public class ScreensTests
     {
         static Profile Profile

@@ -7,7 +7,7 @@ using static Game.Tests.FightTests;
 
 namespace Game.Tests
 {
-    /// <summary>Spells dragged onto the field and the camera pan, projectiles, buffs (J28, J34, J36).</summary>
+    /// <summary>Spells dragged onto the field and the camera pan, projectiles, buffs.</summary>
     public class SpellTests
     {
         // The spell card stands at screen (100, 50) in the skill bar; screen x 760 is world x 0.98 under a camera at 0.
