@@ -24,8 +24,8 @@ public class DropPackManager : MonoBehaviour {
     /// Shared scratch state, overwritten on every roll and drop.
     /// </summary>
     private float chanceRemain;  // 随机累加概率
-    private float ran1;          // 随机角度
-    private float ran2;          // 随机距离
+    private float randomAngle;   // 随机角度
+    private float randomDistance; // 随机距离
 
     /// <summary>
     /// Reset both in Awake and by Clear.
@@ -174,8 +174,8 @@ public class DropPackManager : MonoBehaviour {
         number = Mathf.Clamp(number / 8, 1, 7);
         for (int i = 0; i < number; i++)
         {
-            ran1 = Random.Range(0, Mathf.PI * 2);
-            ran2 = Random.Range(0, radius);
+            randomAngle = Random.Range(0, Mathf.PI * 2);
+            randomDistance = Random.Range(0, radius);
 
             if (dropItem.cashType == BonusType.Diamond)
             {
@@ -190,8 +190,8 @@ public class DropPackManager : MonoBehaviour {
             goldItem = dropItemObject.GetComponent<GoldItem>();
 
             goldItem.Init(new Vector3(characterPosition.x, characterPosition.y + 1, -2f),
-                                    characterPosition + new Vector3(ran2 * Mathf.Cos(ran1), ran2 * Mathf.Sin(ran1) / 2, -2f),
-                                    1 + ran2 / radius * (flyTime_max - flyTime_min),
+                                    characterPosition + new Vector3(randomDistance * Mathf.Cos(randomAngle), randomDistance * Mathf.Sin(randomAngle) / 2, -2f),
+                                    1 + randomDistance / radius * (flyTime_max - flyTime_min),
                                     dropItem.cashType, character.CharacterData.selfType,
                                     dropItem,
                                     i == 0 ? true : false);
@@ -231,8 +231,8 @@ public class DropPackManager : MonoBehaviour {
                 number = Mathf.Clamp(number / 8, 1, 7);
                 for (int n = 0; n < number; n++)
                 {
-                    ran1 = Random.Range(0, Mathf.PI * 2);
-                    ran2 = Random.Range(0, radius);
+                    randomAngle = Random.Range(0, Mathf.PI * 2);
+                    randomDistance = Random.Range(0, radius);
 
                     if (dropPackageData.dropItemList[i].cashType == BonusType.Diamond)
                     {
@@ -248,8 +248,8 @@ public class DropPackManager : MonoBehaviour {
                     goldItem = dropItemObject.GetComponent<GoldItem>();
 
                     goldItem.Init(new Vector3(characterPosition.x, characterPosition.y + 1, -2f),
-                                            characterPosition + new Vector3(ran2 * Mathf.Cos(ran1), ran2 * Mathf.Sin(ran1) / 2, -2f),
-                                            1 + ran2 / radius * (flyTime_max - flyTime_min),
+                                            characterPosition + new Vector3(randomDistance * Mathf.Cos(randomAngle), randomDistance * Mathf.Sin(randomAngle) / 2, -2f),
+                                            1 + randomDistance / radius * (flyTime_max - flyTime_min),
                                             dropPackageData.dropItemList[i].cashType, character.CharacterData.selfType,
                                             dropPackageData.dropItemList[i],
                                             n == 0 ? true : false);
