@@ -79,17 +79,17 @@ public class FightView : BaseView
     {
         // Entry 10 of the global data list holds the energy maximum, truncated to int here.
         energyMax = (int)StrategyGameData.Instance.globalDataConfig.globalDataList[10].value;
-        parentTran = base.transform.Find("box_combat").transform;
-        skillParentTran = (base.transform.Find("box_skill/box").transform);
-        pauseBtn = (base.transform.Find("Button_stop").GetComponent<Button>());
+        parentTran = base.transform.Find("box_combat");
+        skillParentTran = base.transform.Find("box_skill/box");
+        pauseBtn = base.transform.Find("Button_stop").GetComponent<Button>();
         normalObj = base.transform.Find("normal").gameObject;
         endlessObj = base.transform.Find("endless").gameObject;
-        energyText = (base.transform.Find("box_skill/magicdown/Text").GetComponent<Text>());
-        endlessEnergyText = (base.transform.Find("endless/box_energy/Text").GetComponent<Text>());
-        endlessGoldText = (base.transform.Find("endless/box_gold/Text").GetComponent<Text>());
-        endlessDiamondText = (base.transform.Find("endless/box_diamond/Text").GetComponent<Text>());
-        endlessKillEnemyCount = (base.transform.Find("endless/killEnemyCount").GetComponent<Text>());
-        magicBlood = (base.transform.Find("box_skill/magicdown/up").GetComponent<Image>());
+        energyText = base.transform.Find("box_skill/magicdown/Text").GetComponent<Text>();
+        endlessEnergyText = base.transform.Find("endless/box_energy/Text").GetComponent<Text>();
+        endlessGoldText = base.transform.Find("endless/box_gold/Text").GetComponent<Text>();
+        endlessDiamondText = base.transform.Find("endless/box_diamond/Text").GetComponent<Text>();
+        endlessKillEnemyCount = base.transform.Find("endless/killEnemyCount").GetComponent<Text>();
+        magicBlood = base.transform.Find("box_skill/magicdown/up").GetComponent<Image>();
         pauseBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickButtonPause));
     }
 
@@ -173,9 +173,9 @@ public class FightView : BaseView
         }
         else
         {
-            endlessEnergyText.text = (int)FightSceneManager.Instance.CurrentEnergy + "".ToString();
-            endlessGoldText.text = DropPackManager.Instance.GetTotalGold() + "".ToString();
-            endlessDiamondText.text = DropPackManager.Instance.GetTotalDiamond() + "".ToString();
+            endlessEnergyText.text = (int)FightSceneManager.Instance.CurrentEnergy + "";
+            endlessGoldText.text = DropPackManager.Instance.GetTotalGold() + "";
+            endlessDiamondText.text = DropPackManager.Instance.GetTotalDiamond() + "";
             endlessKillEnemyCount.text = LTLocalization.GetText("16") + ":   " + FightSceneManager.Instance.EndlessTotalFuck;
         }
     }
@@ -197,12 +197,12 @@ public class FightView : BaseView
 
     private void OnDiamondChange(object sender, EventArgs e)
     {
-        endlessDiamondText.text = DropPackManager.Instance.GetTotalDiamond() + "".ToString();
+        endlessDiamondText.text = DropPackManager.Instance.GetTotalDiamond() + "";
     }
 
     private void OnGoldChange(object sender, EventArgs e)
     {
-        endlessGoldText.text = DropPackManager.Instance.GetTotalGold() + "".ToString();
+        endlessGoldText.text = DropPackManager.Instance.GetTotalGold() + "";
     }
 
     /// <summary>
@@ -216,8 +216,8 @@ public class FightView : BaseView
         energyTextText.Append((int)FightSceneManager.Instance.CurrentEnergy);
         energyTextText.Append("/");
         energyTextText.Append(energyMax);
-        energyText.text = (energyTextText).ToString();
-        endlessEnergyText.text = (int)FightSceneManager.Instance.CurrentEnergy + "".ToString();
+        energyText.text = energyTextText.ToString();
+        endlessEnergyText.text = (int)FightSceneManager.Instance.CurrentEnergy + "";
         // Float divided by int gives a float fraction: 45 energy with a maximum of 90 fills 0.5. A
         // zero maximum gives infinity or NaN.
         magicBlood.fillAmount = FightSceneManager.Instance.CurrentEnergy / energyMax;
@@ -227,7 +227,7 @@ public class FightView : BaseView
             endlessKillEnemyCountText.Remove(0, endlessKillEnemyCountText.Length);
             endlessKillEnemyCountText.Append(killText);
             endlessKillEnemyCountText.Append(FightSceneManager.Instance.EndlessTotalFuck);
-            endlessKillEnemyCount.text = (endlessKillEnemyCountText).ToString();
+            endlessKillEnemyCount.text = endlessKillEnemyCountText.ToString();
         }
     }
 
