@@ -191,7 +191,7 @@ public class DropPackManager : MonoBehaviour {
 
             goldItem.Init(new Vector3(characterPosition.x, characterPosition.y + 1, -2f),
                                     characterPosition + new Vector3(randomDistance * Mathf.Cos(randomAngle), randomDistance * Mathf.Sin(randomAngle) / 2, -2f),
-                                    1 + randomDistance / radius * (flyTime_max - flyTime_min),
+                                    flyTime_min + randomDistance / radius * (flyTime_max - flyTime_min),
                                     dropItem.cashType, character.CharacterData.selfType,
                                     dropItem,
                                     i == 0 ? true : false);
@@ -249,7 +249,7 @@ public class DropPackManager : MonoBehaviour {
 
                     goldItem.Init(new Vector3(characterPosition.x, characterPosition.y + 1, -2f),
                                             characterPosition + new Vector3(randomDistance * Mathf.Cos(randomAngle), randomDistance * Mathf.Sin(randomAngle) / 2, -2f),
-                                            1 + randomDistance / radius * (flyTime_max - flyTime_min),
+                                            flyTime_min + randomDistance / radius * (flyTime_max - flyTime_min),
                                             dropPackageData.dropItemList[i].cashType, character.CharacterData.selfType,
                                             dropPackageData.dropItemList[i],
                                             n == 0 ? true : false);
