@@ -416,12 +416,11 @@ public class SceneController : MonoBehaviour
                 moveObject = ParticleManager.Instance.PlayEffect(ParticleType.Magic_skill15, position);
                 break;
         }
-        string path = "View/Common/skillcollider";
 
         // The hit area is built once per drag; later previews only move it.
         if (colliderObj == null)
         {
-            colliderObj = Instantiate(Resources.Load(path)) as GameObject;
+            colliderObj = Instantiate(Resources.Load("View/Common/skillcollider")) as GameObject;
             colliderObj.transform.position = mainCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x + colliderOffset.x, Screen.height / 3.5f + colliderOffset.y, 10f));
             Quaternion q = Quaternion.identity;
             q.eulerAngles = new Vector3(0, 0, colliderAngle);
@@ -496,11 +495,9 @@ public class SceneController : MonoBehaviour
                 break;
         }
 
-        string path = "View/Common/skillcollider";
-
         if (colliderObj == null)
         {
-            colliderObj = Instantiate(Resources.Load(path)) as GameObject;
+            colliderObj = Instantiate(Resources.Load("View/Common/skillcollider")) as GameObject;
             colliderObj.transform.position = mainCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x + colliderOffset.x, Screen.height * 0.8f + colliderOffset.y, 10f));
             Quaternion q = Quaternion.identity;
             q.eulerAngles = new Vector3(0, 0, colliderAngle);
