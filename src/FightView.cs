@@ -133,22 +133,20 @@ public class FightView : BaseView
             normalObj.SetActive(false);
             endlessObj.SetActive(true);
         }
-        string path = "View/Common/combat_player";
-        string path2 = "View/Common/combat_skill";
-        GameObject original = Resources.Load(path) as GameObject;
-        GameObject original2 = Resources.Load(path2) as GameObject;
+        GameObject combatPlayerPrefab = Resources.Load("View/Common/combat_player") as GameObject;
+        GameObject combatSkillPrefab = Resources.Load("View/Common/combat_skill") as GameObject;
         fightCandidateList = StrategyGameData.Instance.fightCandidateConfig.FightCandidateList;
         fightSkillCandidateList = StrategyGameData.Instance.fightCandidateConfig.FightMagiCandidateList;
         // One unit card per candidate, with its index passed to Init so each card reads its own
         // entry.
         for (int i = 0; i < fightCandidateList.Count; i++)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(original);
-            gameObject.transform.SetParent(parentTran);
+            GameObject playerCard = UnityEngine.Object.Instantiate(combatPlayerPrefab);
+            playerCard.transform.SetParent(parentTran);
             // Scale is reset after reparenting because SetParent keeps world scale by default,
             // which would rescale the card under a scaled canvas.
-            gameObject.transform.localScale = Vector3.one;
-            gameObject.transform.GetComponent<CombatPlayerItem>().Init(i);
+            playerCard.transform.localScale = Vector3.one;
+            playerCard.transform.GetComponent<CombatPlayerItem>().Init(i);
         }
         for (int j = 0; j < fightSkillCandidateList.Count; j++)
         {
@@ -158,10 +156,10 @@ public class FightView : BaseView
         }
         for (int k = 0; k < combatSkillList.Count; k++)
         {
-            GameObject gameObject2 = UnityEngine.Object.Instantiate(original2);
-            gameObject2.transform.SetParent(skillParentTran);
-            gameObject2.transform.localScale = Vector3.one;
-            gameObject2.transform.GetComponent<CombatSkillItem>().Init(k);
+            GameObject skillCard = UnityEngine.Object.Instantiate(combatSkillPrefab);
+            skillCard.transform.SetParent(skillParentTran);
+            skillCard.transform.localScale = Vector3.one;
+            skillCard.transform.GetComponent<CombatSkillItem>().Init(k);
         }
         if (StrategyGameData.Instance.currentGameMode == GameMode.Normal)
         {
