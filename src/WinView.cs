@@ -43,22 +43,22 @@ public class WinView : BaseView
     {
         base.OnEnter(context);
         TimeManager.Instance.Pause(true);
-        string str = StrategyGameData.Instance.profile.MainMissionProgress;
+        string progressStageId = StrategyGameData.Instance.profile.MainMissionProgress;
         // Throws FormatException if either stored id is not numeric.
-        int currentProgress = int.Parse(str);
+        int currentProgress = int.Parse(progressStageId);
         if (int.Parse(StrategyGameData.Instance.currentStageId) == currentProgress)
         {
             // "-1" marks the final stage: progress stays on it and the ClearanceStage flag is set
             // instead of moving on.
-            if (StrategyGameData.Instance.stageDataConfig.stageDataDictionary[str].nextStageId == "-1")
+            if (StrategyGameData.Instance.stageDataConfig.stageDataDictionary[progressStageId].nextStageId == "-1")
             {
-                StrategyGameData.Instance.profile.MainMissionProgress = StrategyGameData.Instance.stageDataConfig.stageDataDictionary[str].id;
+                StrategyGameData.Instance.profile.MainMissionProgress = StrategyGameData.Instance.stageDataConfig.stageDataDictionary[progressStageId].id;
                 PlayerPrefs.SetInt("ClearanceStage", 1);
                 // Returning here leaves the method; anything added below this point would be
                 // skipped on the final stage.
                 return;
             }
-            StrategyGameData.Instance.profile.MainMissionProgress = StrategyGameData.Instance.stageDataConfig.stageDataDictionary[str].nextStageId;
+            StrategyGameData.Instance.profile.MainMissionProgress = StrategyGameData.Instance.stageDataConfig.stageDataDictionary[progressStageId].nextStageId;
         }
 
        
@@ -195,10 +195,10 @@ public class WinView : BaseView
             {
                 if (CharacterLoader.Instance.PlayerTeamList[i].CharacterData.selfType == CharacterType.Warrior)
                 {
-                    Character charName;
-                    charName = CharacterLoader.Instance.PlayerTeamList[i];
-                    charName.MaxBlood = 100000;
-                    charName.Blood = 100000;
+                    Character character;
+                    character = CharacterLoader.Instance.PlayerTeamList[i];
+                    character.MaxBlood = 100000;
+                    character.Blood = 100000;
                     break;
                 }
             }
@@ -207,10 +207,10 @@ public class WinView : BaseView
             {
                 if (CharacterLoader.Instance.OpponentTeamList[i].CharacterData.selfType == CharacterType.Base)
                 {
-                    Character charName;
-                    charName = CharacterLoader.Instance.OpponentTeamList[i];
-                    charName.MaxBlood = 100000;
-                    charName.Blood = 100000;
+                    Character character;
+                    character = CharacterLoader.Instance.OpponentTeamList[i];
+                    character.MaxBlood = 100000;
+                    character.Blood = 100000;
                     break;
                 }
             }
