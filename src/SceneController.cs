@@ -193,7 +193,7 @@ public class SceneController : MonoBehaviour
                         // while the finger keeps moving.
                         if (curTime - lastTime >= duration)
                         {
-                            GenerateSkillRreview1();
+                            RefreshSkillPreview();
                             lastTime = curTime;
                         }
                     }
@@ -205,7 +205,7 @@ public class SceneController : MonoBehaviour
                         // Assumes the effect returned by PlayEffect carries a ParticleSystem; its
                         // duration sets both the first wait and the refresh interval.
                         duration = moveObject.GetComponent<ParticleSystem>().main.duration;
-                        StartCoroutine(GenerateSkillRreview(duration));
+                        StartCoroutine(AllowPreviewRefreshAfter(duration));
                     }
 
                     if (moveObject != null)
@@ -338,7 +338,7 @@ public class SceneController : MonoBehaviour
     /// <summary>
     /// ????????????
     /// </summary>
-    private void GenerateSkillRreview1()
+    private void RefreshSkillPreview()
     {
         // Destroys only the effect; colliderObj is kept and reused.
         Destroy(moveObject);
@@ -511,7 +511,7 @@ public class SceneController : MonoBehaviour
     /// <summary>
     /// Runs once per preview start and flips allowPlay after the given seconds.
     /// </summary>
-    IEnumerator GenerateSkillRreview(float duration)
+    IEnumerator AllowPreviewRefreshAfter(float duration)
     {
         yield return Yielders.GetWaitForSeconds(duration);
         allowPlay = true;
